@@ -1,0 +1,64 @@
+using RENNOTIA.StateGraph.Runtime;
+using RENNOTIA.Vignettitor;
+using RENNOTIA.Vignettitor.VignetteData;
+
+namespace RENNOTIA.StateGraph.Nodes
+{
+	[NodeMenu("State/Any Condition")]
+	[NodeHelp("Returns success if at least one child condition is successful. All child paths must lead to a single node.")]
+	public class AnyCondition : ConditionNode
+	{
+		public override OutputRule OutputRule => Vignettitor.VignetteData.OutputRule.Variable();
+		protected override bool RequiresConditionalChildren => true;
+		protected override bool RequireSinglePath => true;
+		protected override int MinimumChildren => 2;
+
+		public class AnyConditionRuntime : ConditionRuntime
+		{
+			private int _selectedChild = -1;
+			
+			public AnyConditionRuntime(VignetteNode node, VignetteRuntimeGraph runtimeGraph) : base(node, runtimeGraph)
+			{
+			}
+
+			public override void Init(object input)
+			{
+				base.Init(input);
+				_selectedChild = -1;
+			}
+
+			public override void Enter(object input)
+			{
+				State = ConditionState.Success;
+				SelectChild(IsHardwired ? OverrideOutput : _selectedChild);
+			}
+
+			public override bool Successful()
+			{
+				if (IsHardwired)
+				{
+					return true;
+				}
+
+				for (var i = 0; i < Conditions.Count; i++)
+				{
+					var condition = Conditions[i];
+					if (condition.Successful())
+					{
+						_selectedChild = i;
+						return true;
+					}
+					condition.State = ConditionState.Failure;
+				}
+
+				return false;
+			}
+
+			[VignetteGenerator(typeof(VignetteGeneratorDelegate), typeof(AnyCondition))]
+			private static VignetteRuntimeNode Generate(VignetteNode node, VignetteRuntimeGraph runtimeGraph)
+			{
+				return new AnyConditionRuntime((AnyCondition) node, runtimeGraph);
+			}
+		}
+	}
+}
