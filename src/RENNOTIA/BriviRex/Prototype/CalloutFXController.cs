@@ -3,7 +3,6 @@ using RENNOTIA.BriviRex.Prototype.BRAINz;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Animations;
 
 namespace RENNOTIA.BriviRex.Prototype
 {

@@ -64,10 +64,10 @@ namespace RENNOTIA.BriviRex.Prototype
 				_sculptureBounds = BuildingSceneManager.Instance.GetCurrentSculptureBounds ();
 				_camera.transform.LookAt (_sculptureBounds.center);
 
-				// Half-angle is taken as the tangent of extents over distance, doubled and turned
+				// Half-angle is the arc tangent of extents over distance, doubled and turned
 				// into degrees, giving a vertical FOV wide enough to frame the bounds' bounding
 				// sphere.
-				_camera.fieldOfView = Mathf.Tan (_sculptureBounds.extents.magnitude / (_sculptureBounds.center - _camera.transform.position).magnitude) * Mathf.Rad2Deg * 2f;
+				_camera.fieldOfView = Mathf.Atan (_sculptureBounds.extents.magnitude / (_sculptureBounds.center - _camera.transform.position).magnitude) * Mathf.Rad2Deg * 2f;
 				// Tightens the frame by 15 percent, so a computed 40 degrees becomes 34.
 				_camera.fieldOfView *= 0.85f;
 				_isTakingScreenshot = true;

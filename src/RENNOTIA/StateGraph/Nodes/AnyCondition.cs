@@ -1,4 +1,3 @@
-using RENNOTIA.StateGraph.Runtime;
 using RENNOTIA.Vignettitor;
 using RENNOTIA.Vignettitor.VignetteData;
 

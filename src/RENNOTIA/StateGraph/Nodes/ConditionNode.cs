@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using RENNOTIA.Core;
 using RENNOTIA.Vignettitor.Graph;
 using RENNOTIA.Vignettitor.VignetteData;
-using RENNOTIA.Vignettitor.VignetteData.NodeBuilder;
 using UnityEngine;
 
 namespace RENNOTIA.StateGraph.Nodes

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using RENNOTIA.Vignettitor;
 using RENNOTIA.Core;
+using RENNOTIA.Vignettitor.VignetteData;
 
 
 //--------------------------------------------------------------------------
@@ -17,7 +18,7 @@ namespace RENNOTIA.StateGraph.Nodes
         Idle,
         Processing,
         Success,
-        Error
+        Failure
     }
 
     public abstract class ConditionRuntime : VignetteRuntimeNode

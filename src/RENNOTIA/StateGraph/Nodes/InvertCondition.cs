@@ -1,6 +1,5 @@
 using RENNOTIA.Vignettitor.Runtime;
 using RENNOTIA.Vignettitor.VignetteData;
-using RENNOTIA.Vignettitor.VignetteData.NodeBuilder;
 
 namespace RENNOTIA.StateGraph.Nodes
 {

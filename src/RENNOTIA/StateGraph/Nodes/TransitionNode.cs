@@ -3,7 +3,6 @@ using RENNOTIA.Core;
 using RENNOTIA.Vignettitor.Graph;
 using RENNOTIA.Vignettitor.Runtime;
 using RENNOTIA.Vignettitor.VignetteData;
-using RENNOTIA.Vignettitor.VignetteData.NodeBuilder;
 
 namespace RENNOTIA.StateGraph.Nodes
 {

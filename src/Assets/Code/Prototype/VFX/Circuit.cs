@@ -28,9 +28,8 @@ namespace Assets.Code.Prototype.VFX
             while (_trackedTime < EffectTime)
             {
                 _material.SetFloat("_Progress",EffectCurve.Evaluate(_trackedTime / EffectTime));
-                // The step is fixedDeltaTime, but it runs once per rendered frame, so real time
-                // follows the frame rate. Example: 0.5 / 0.02 = 25 frames.
-                _trackedTime += Time.fixedDeltaTime;
+                // Steps by the frame's time, so the effect lasts EffectTime seconds.
+                _trackedTime += Time.deltaTime;
                 yield return null;
             }
 

@@ -559,8 +559,8 @@ namespace RENNOTIA.BriviRex.GFX.VOcc
                             case VolumeAxis.PosY:
                                 position = new Vector3(i, n, j);
                                 // For the top cast, the y coordinate is mirrored, so n = 0 maps to
-                                // h rather than to h - 1.
-                                iCoord = new VoxelCoordinate(i, h - n, j);//Reversed as we trace from top to bottom
+                                // the top row, h - 1.
+                                iCoord = new VoxelCoordinate(i, h - 1 - n, j);//Reversed as we trace from top to bottom
                                 break;
                             case VolumeAxis.NegY:
                                 position = new Vector3(i, n, j);

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI;
 using UnityEngine.UI;
-using RENNOTIA.OnScreenKeyboard;
 using RENNOTIA.Breathe.UI;
 using RENNOTIA.Entities;
 using RENNOTIA.BriviRex.GlobalEvents;
@@ -15,7 +14,6 @@ using RENNOTIA.BriviRex.Prototype;
 using RENNOTIA.BriviRex.Prototype.Pointer;
 using RENNOTIA.BriviRex.Controllers;
 using UnityEngine.Serialization;
-using RENNOTIA.BriviRex.Assets.Code.Prototype.Bricks;
 using RENNOTIA.BriviRex.Assets.Code.Prototype.Tango;
 using GoogleARCore;
 
