@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using RENNOTIA.Core;
+using RENNOTIA.Json;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -12,7 +13,7 @@ namespace RENNOTIA.AssetManagement
 	/// Asset catalogue; the lookup dictionaries are rebuilt from the serialized Entries on every
 	/// deserialize, so Entries is the only stored truth.
 	/// </summary>
-	public class Index : ScriptableObject, ISerializationCallbackReceiver
+	public class Index : ScriptableObject, ISerializationCallbackReceiver, IUObjectTokenResolver
 	{
 
 		public int Version;
@@ -274,6 +275,35 @@ namespace RENNOTIA.AssetManagement
 			}
 			
 			return assetPathsInPath;
+		}
+
+		/// <summary>
+		/// Token of an object: the guid of the entry whose resource loads that very object, or
+		/// null when no entry does.
+		/// </summary>
+		public string ObjectToToken(UnityEngine.Object obj)
+		{
+			if (obj == null)
+			{
+				return null;
+			}
+
+			foreach (IndexEntry entry in GuidToEntry.Values)
+			{
+				string resourcePath = entry.ResourcePath;
+				if (!string.IsNullOrEmpty(resourcePath) && Resources.Load<UnityEngine.Object>(resourcePath) == obj)
+				{
+					return entry.Guid;
+				}
+			}
+
+			return null;
+		}
+
+		public UnityEngine.Object TokenToObject(string token, Type type)
+		{
+			UnityEngine.Object obj = Load<UnityEngine.Object>(token);
+			return obj != null && type.IsInstanceOfType(obj) ? obj : null;
 		}
 	}
 }

@@ -11,15 +11,12 @@ namespace RENNOTIA.Core
 
         public static Notify GetInstance(string name)
         {
-            lock (_channels)
+            if (!_channels.TryGetValue(name, out Notify notify))
             {
-                if (!_channels.TryGetValue(name, out Notify notify))
-                {
-                    notify = new Notify(name);
-                    _channels.Add(name, notify);
-                }
-                return notify;
+                notify = new Notify(name);
+                _channels.Add(name, notify);
             }
+            return notify;
         }
 
         public static Notify GetInstance<T>()

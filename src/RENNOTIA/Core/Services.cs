@@ -18,12 +18,22 @@ namespace RENNOTIA.Core
 
         public static T Locate<T>()
         {
-            if (_services.TryGetValue(typeof(T), out object service))
+            if (TryLocate(out T service))
             {
-                return (T)service;
+                return service;
             }
 
             throw new InvalidOperationException("No service registered for " + typeof(T).Name);
+        }
+
+        /// <summary>
+        /// Like Locate, but gives false instead of throwing when nothing is registered.
+        /// </summary>
+        public static bool TryLocate<T>(out T service)
+        {
+            bool found = _services.TryGetValue(typeof(T), out object registered);
+            service = found ? (T)registered : default(T);
+            return found;
         }
     }
 }

@@ -38,9 +38,7 @@ namespace RENNOTIA.Entities
                             continue;
                         }
 
-                        // A TagReference that lists the same tag twice appears twice in that tag's
-                        // list.
-                        list.Add(allTagRefs[i]);
+                        if (!list.Contains(allTagRefs[i])) list.Add(allTagRefs[i]);
                     }
                 }
 

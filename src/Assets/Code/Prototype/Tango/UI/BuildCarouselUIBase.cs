@@ -167,6 +167,7 @@ namespace Assets.Code.Prototype.Tango.UI
             Vector3 v = _canvas.transform.localPosition;
             v.x += width * sign;
             _canvas.transform.localPosition = v;
+            ConstructImage(_currentIndex).transform.localScale = Vector3.one;
             // Shifts the index into the left or right copy's range to match the snapped canvas;
             // with 8 objects and sign 1, index 7 becomes -1.
             _currentIndex -= _objects.Length * sign;

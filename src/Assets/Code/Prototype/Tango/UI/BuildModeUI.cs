@@ -124,15 +124,13 @@ namespace Assets.Code.Prototype.Tango.UI
 
         public void OnResetToSave()
         {
-            // Each call adds another handler with +=, so confirming after several opens runs
-            // BuildReset once per open unless the popup clears ConfirmCB.
-            _revertPopup.ConfirmCB += () => BuildingSceneManager.Instance.BuildReset();
+            _revertPopup.ConfirmCB = () => BuildingSceneManager.Instance.BuildReset();
             _revertPopup.Enter(true);
         }
 
         public void OnResetToEmpty()
         {
-            _cleanPopup.ConfirmCB += () =>
+            _cleanPopup.ConfirmCB = () =>
             {
                 BuildingSceneManager.Instance.ClearAndReset();
 

@@ -745,11 +745,11 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
 			for (int ii = 0; ii < 4; ii++)
 			{
 				var mark1 = previewMarkers[ii];
-				var mark2 = previewMarkers[(ii + 1) % 4];
+				var mark2 = previewMarkers[ii ^ 1];
 
 				mark1.GetComponent<CornerMarkerClickThrough>().Effects.SetActive(true);
 
-				float dist = Vector3.Distance(mark1.transform.position, mark2.transform.position);
+				float dist = Vector3.Dot(mark2.transform.position - mark1.transform.position, mark1.transform.right);
 				var from = mark1.transform.position;
 				// Places an interaction icon every 12.5 units along each edge and reuses pooled
 				// icons. An edge of 12.5 units or less gets none.

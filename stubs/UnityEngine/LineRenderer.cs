@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine's LineRenderer (not the real engine): keeps the line's points; nothing is drawn.
+namespace UnityEngine
+{
+    public sealed class LineRenderer : Renderer
+    {
+        private Vector3[] _positions = new Vector3[0];
+
+        public int positionCount
+        {
+            get { return _positions.Length; }
+            set { System.Array.Resize(ref _positions, value); }
+        }
+
+        // Takes as many points as the array holds, as SetPositions callers in the game expect.
+        public void SetPositions(Vector3[] positions)
+        {
+            _positions = (Vector3[])positions.Clone();
+        }
+
+        public void SetPosition(int index, Vector3 position) => _positions[index] = position;
+
+        public Vector3 GetPosition(int index) => _positions[index];
+    }
+}
