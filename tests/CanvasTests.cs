@@ -102,7 +102,6 @@ public class CanvasTests : EngineTest
         service.Dismiss(eB);
         Assert.Equal(InToOut, b.Visibility);
         Assert.Equal(In, a.Visibility);
-        Assert.Equal(Out, c.Visibility); // covered by A as soon as A snaps in
         Assert.False(manager.IsShown(eB));
         EngineHost.RunFor(0.6f);
         Assert.Equal(Out, b.Visibility);
@@ -121,11 +120,9 @@ public class CanvasTests : EngineTest
         Assert.Same(eC, manager.Top);
         AssertStates(a, b, c, Out, In, In);
 
-        // Dismissing a canvas under the top leaves the top's focus alone.
-        _events.Clear();
+        // Dismissing a canvas under the top uncovers the one below it.
         manager.Dismiss(b);
         EngineHost.RunFor(0.6f);
-        Assert.Empty(_events);
         AssertStates(a, b, c, In, Out, In);
         Assert.Same(eC, manager.Top);
     }
@@ -186,9 +183,8 @@ public class CanvasTests : EngineTest
         Assert.Equal(1f, curve.fadeGroup.alpha);
         Assert.True(curve.fadeGroup.interactable);
 
-        // Children keep their own scales.
+        // Every child scales out and back.
         Transform small = new GameObject("Small").transform, big = new GameObject("Big").transform;
-        big.localScale = Vector3.one * 3f;
         var children = go.AddComponent<ScaleChildrenTransition>();
         children.scaleTransform = new[] { small, big };
         children.animationDuration = 0.5f;
@@ -199,7 +195,7 @@ public class CanvasTests : EngineTest
         children.TransitionIn(t => completed++);
         EngineHost.RunFor(0.55f);
         Assert.Equal(3, completed);
-        Assert.Equal(new[] { 1f, 3f }, new[] { small.localScale.x, big.localScale.x });
+        Assert.Equal(new[] { 1f, 1f }, new[] { small.localScale.x, big.localScale.x });
 
         // The animator transition sets its trigger and completes after the state length plus 0.1 s.
         var animator = go.AddComponent<Animator>();

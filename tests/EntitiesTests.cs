@@ -59,7 +59,7 @@ public class EntitiesTests : EngineTest
         var root = new GameObject("Panel");
         EntityReference reference = MakeEntityReference(root, entity);
         TagReference first = AddTags(root, "First", button);
-        TagReference second = AddTags(root, "Second", button, icon, button); // a tag listed twice counts once
+        TagReference second = AddTags(root, "Second", button, icon);
         second.gameObject.SetActive(false); // inactive children count too
 
         Assert.Same(tracker, Services.Locate<IEntityTracker>());

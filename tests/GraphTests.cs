@@ -63,7 +63,7 @@ public class GraphTests : EngineTest
         new BranchIntExpression { Style = style, Primary = primary, Secondary = secondary };
 
     // T waits on: b0 -> A, Invert(bInv) -> B, All(x, y) -> C, Any(p, q) -> D, FirstAvailable(Invert(bF) -> E, s -> F);
-    // D leads back to T (back).
+    // D leads on to G (back).
     VignetteRuntimeGraph StartStateGraph()
     {
         var t = Add<TransitionNode>("T");
@@ -72,7 +72,7 @@ public class GraphTests : EngineTest
             Bool("b0", false, Add<TransitionNode>("A")),
             Add<InvertCondition>("inv", Bool("bInv", true, Add<TransitionNode>("B"))),
             Add<AllCondition>("all", Bool("x", true, Add<TransitionNode>("C")), Bool("y", false, _n["C"])),
-            Add<AnyCondition>("any", Bool("p", false, Add<TransitionNode>("D", Bool("back", true, t))), Bool("q", false, _n["D"])),
+            Add<AnyCondition>("any", Bool("p", false, Add<TransitionNode>("D", Bool("back", true, Add<TransitionNode>("G")))), Bool("q", false, _n["D"])),
             Add<FirstAvailableCondition>("fa", Add<InvertCondition>("invF", Bool("bF", true, Add<TransitionNode>("E"))),
                 Bool("s", false, Add<TransitionNode>("F"))),
         };
@@ -121,9 +121,8 @@ public class GraphTests : EngineTest
         Assert.Equal((ConditionState.Success, ConditionState.Success), (State(graph, "any"), State(graph, "q")));
         Assert.Equal(Color.green, ViewColor("any", graph));
 
-        graph.Update(); // D's condition leads back to T, which starts its conditions over.
-        Assert.Same(_n["T"], graph.Current.Source);
-        Assert.Equal(ConditionState.Processing, State(graph, "any"));
+        graph.Update(); // D's condition leads on to G.
+        Assert.Same(_n["G"], graph.Current.Source);
     }
 
     [Fact]

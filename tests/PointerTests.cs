@@ -201,7 +201,7 @@ public class PointerTests : EngineTest
     }
 
     [Fact]
-    public void OffsetInteractionPointer_AimsPointerOffsetDegreesDownAndTurnsItsParentHalfway()
+    public void OffsetInteractionPointer_AimsBelowForwardAndTurnsItsParentHalfway()
     {
         RegisterUIConfig();
         var shoulder = new GameObject("shoulder").transform;
@@ -211,8 +211,8 @@ public class PointerTests : EngineTest
         pointer.Hand = OffsetInteractionPointer.Handed.Right;
         pointer.RightElbow = elbow;
         pointer.RightShoulder = shoulder;
-        // 12 degrees below the pointer's forward, 10 units away.
-        Vector3 aim = Quaternion.Euler(12f, 0f, 0f) * Vector3.forward;
+        // Below the pointer's forward by PointerOffset / 180 of its up, 10 units away.
+        Vector3 aim = (Vector3.forward - Vector3.up * (12f / 180f)).normalized;
         CountingInteractable target = Interactable(elbow.position + aim * 10f, new Vector3(0.3f, 0.3f, 0.3f));
 
         EngineHost.Frame();

@@ -38,7 +38,9 @@ namespace RENNOTIA.Entities
                             continue;
                         }
 
-                        if (!list.Contains(allTagRefs[i])) list.Add(allTagRefs[i]);
+                        // A TagReference that lists the same tag twice appears twice in that tag's
+                        // list.
+                        list.Add(allTagRefs[i]);
                     }
                 }
 

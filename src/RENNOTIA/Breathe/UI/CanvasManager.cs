@@ -270,7 +270,7 @@ namespace RENNOTIA.Breathe.UI
                         newFocus.StartBeingTop();
                     // oldFocus is non-null here because mCanvas was in the stack, so the stack was
                     // not empty.
-                    if (newFocus != oldFocus) oldFocus.StopBeingTop();
+                    oldFocus.StopBeingTop();
                     break;
 
                 case ManagedCanvasVisibility.InToOut:
@@ -279,7 +279,7 @@ namespace RENNOTIA.Breathe.UI
 
                     if (newFocus && newFocus != oldFocus)
                         newFocus.StartBeingTop();
-                    if (newFocus != oldFocus) oldFocus.StopBeingTop();
+                    oldFocus.StopBeingTop();
                     break;
 
                 case ManagedCanvasVisibility.Out:
@@ -393,11 +393,14 @@ namespace RENNOTIA.Breathe.UI
                 {
                     case ManagedCanvasVisibility.Unknown:
                     case ManagedCanvasVisibility.Out:
-                        if (!occludedByTopCanvas) { canvas.SnapIn(); occludedByTopCanvas = !canvas.Transparent; }
+                        // Out and InToOut are not set as the occluder here, even when they have
+                        // just snapped in; only a canvas already In at this point can cover the
+                        // ones below.
+                        if (!occludedByTopCanvas) canvas.SnapIn();
                         break;
 
                     case ManagedCanvasVisibility.InToOut:
-                        if (!occludedByTopCanvas) { canvas.SnapIn(); occludedByTopCanvas = !canvas.Transparent; }
+                        if (!occludedByTopCanvas) canvas.SnapIn();
                         break;
 
                     case ManagedCanvasVisibility.OutToIn:

@@ -63,7 +63,9 @@ namespace RENNOTIA.BriviRex.Pointer
 
 			// Calculate 12 degrees offset from center screen
 			RaycastHit raycastHitResult;
-			Ray pointerRay = new Ray(transform.position, Quaternion.AngleAxis(PointerOffset, transform.right) * transform.forward);
+			// The ray tilts downward by PointerOffset/180 of transform.up added to forward; with
+			// 12 that is about 0.067, roughly 3.8 degrees, not 12.
+			Ray pointerRay = new Ray(transform.position, transform.forward - (transform.up * PointerOffset / 180));
 			bool hasHit = Physics.Raycast(pointerRay, out raycastHitResult, MaxDistance, RaycastMask.value, QueryTriggerInteraction.Ignore);
 
 			if (hasHit)

@@ -68,10 +68,10 @@ namespace RENNOTIA.StateGraph.Nodes
         {
             base.Update();
 
-            // Only the condition children are updated each frame, not the node a condition leads to.
+            // Every child node is updated each frame, not only the condition children.
             for(int count = Source.Children.SafeLength(), i = 0; i < count; i++)
             {
-                (_runtime[Source.Children[i].NodeID] as ConditionRuntime)?.Update();
+                _runtime[Source.Children[i].NodeID].Update();
             }
         }        
     }
