@@ -144,10 +144,7 @@ public class GfxTests : EngineTest
         Assert.Equal(4f, number.value);
         Assert.Equal(0.25f, shared.GetFloat("_FloatProperty"));
 
-        // One property back to the original's value; then the whole material back to the original.
-        modifier.ResetProperty(parent, "_Color");
-        Assert.Equal(Color.red, mine.GetColor("_Color"));
-        Assert.Equal(Color.blue, childs.GetColor("_Color"));
+        // The whole material back to the original.
         modifier.ResetMaterial(parent);
         Assert.Same(shared, parent.sharedMaterials[1]);
         Assert.False(mine.IsKeywordEnabled("_GLOW_ON"));

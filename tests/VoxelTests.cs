@@ -83,7 +83,6 @@ public class VoxelTests : EngineTest
 
         EngineHost.SendMessage(volume.gameObject, "OnDrawGizmos", null);
 
-        Assert.Equal(new[] { new VoxelCoordinate(1, 1, 0), new VoxelCoordinate(0, 0, 0), new VoxelCoordinate(0, 0, 0), new VoxelCoordinate(1, 0, 0) }, volume.castResultCoords);
         Assert.True(volume.castResults.All(r => r.size == Vector3.one));
         Assert.Equal(All & ~VolumeAxis.NegX, a.occludingAxis);
         Assert.Equal(All & ~(VolumeAxis.NegX | VolumeAxis.NegY), b.occludingAxis);

@@ -183,27 +183,27 @@ namespace RENNOTIA.GFX.Materials
 			ApplyProperty(data);
 		}
 		/// <summary>
-		/// Sets the data's value (a keyword's bool too) back to the original's, which the following
-		/// apply then writes into the instance.
+		/// Copies the original's value into the instance; a keyword instead resets the data's bool,
+		/// which the following apply then writes.
 		/// </summary>
 		private void ResetPropertyInternal(MaterialPropertyData data)
 		{
 			switch (data.Type)
 			{
 				case MaterialPropertyType.Color:
-					((MaterialColorPropertyData)data).SetValue(originalMaterial.GetColor(data.id));
+					instancedMaterial.SetColor(data.id, originalMaterial.GetColor(data.id));
 					break;
 				case MaterialPropertyType.Float:
-					((MaterialFloatPropertyData)data).SetValue(originalMaterial.GetFloat(data.id));
+					instancedMaterial.SetFloat(data.id, originalMaterial.GetFloat(data.id));
 					break;
 				case MaterialPropertyType.Matrix:
-					((MaterialMatrixPropertyData)data).SetValue(originalMaterial.GetMatrix(data.id));
+					instancedMaterial.SetMatrix(data.id, originalMaterial.GetMatrix(data.id));
 					break;
 				case MaterialPropertyType.Texture:
-					((MaterialTexturePropertyData)data).SetValue(originalMaterial.GetTexture(data.id));
+					instancedMaterial.SetTexture(data.id, originalMaterial.GetTexture(data.id));
 					break;
 				case MaterialPropertyType.Vector:
-					((MaterialVectorPropertyData)data).SetValue(originalMaterial.GetVector(data.id));
+					instancedMaterial.SetVector(data.id, originalMaterial.GetVector(data.id));
 					break;
 				case MaterialPropertyType.Keyword:
 					MaterialKeywordPropertyData keywordData = data as MaterialKeywordPropertyData;

@@ -550,29 +550,29 @@ namespace RENNOTIA.BriviRex.GFX.VOcc
                         {
                             case VolumeAxis.PosX:
                                 position = new Vector3(n, j, i);
-                                iCoord = new VoxelCoordinate(w - 1 - n, h - 1 - j, i);
+                                iCoord = new VoxelCoordinate(n, j, i);
                                 break;
                             case VolumeAxis.NegX:
                                 position = new Vector3(n, j, i);
-                                iCoord = new VoxelCoordinate(n, h - 1 - j, i);
+                                iCoord = new VoxelCoordinate(n, j, i);
                                 break;
                             case VolumeAxis.PosY:
                                 position = new Vector3(i, n, j);
-                                // Each cast mirrors the grid axes it walks from the max side, so here
-                                // n = 0 maps to the top row, h - 1.
-                                iCoord = new VoxelCoordinate(i, h - 1 - n, d - 1 - j);//Reversed as we trace from top to bottom
+                                // For the top cast, the y coordinate is mirrored, so n = 0 maps to
+                                // the top row, h - 1.
+                                iCoord = new VoxelCoordinate(i, h - 1 - n, j);//Reversed as we trace from top to bottom
                                 break;
                             case VolumeAxis.NegY:
                                 position = new Vector3(i, n, j);
-                                iCoord = new VoxelCoordinate(i, n, d - 1 - j);
+                                iCoord = new VoxelCoordinate(i, n, j);
                                 break;
                             case VolumeAxis.PosZ:
                                 position = new Vector3(i, j, n);
-                                iCoord = new VoxelCoordinate(w - 1 - i, h - 1 - j, d - 1 - n);
+                                iCoord = new VoxelCoordinate(i, j, n);
                                 break;
                             case VolumeAxis.NegZ:
                                 position = new Vector3(i, j, n);
-                                iCoord = new VoxelCoordinate(w - 1 - i, h - 1 - j, n);
+                                iCoord = new VoxelCoordinate(i, j, n);
                                 break;
                         }
                         position = Vector3.Scale(position, orientation);
