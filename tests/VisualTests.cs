@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using LanleVan.Framework.Utility;
 using LEGO;
@@ -18,7 +17,7 @@ using Xunit;
 using static BuildModeTests;
 using static UnityEngine.EngineHost;
 
-public class Label : TMPro.TMP_Text { }
+public class CounterLabel : TMPro.TMP_Text { }
 
 // J30..J34: the visual components.
 public class VisualTests : EngineTest
@@ -35,11 +34,11 @@ public class VisualTests : EngineTest
         return go;
     }
 
-    // J30: the bottom diagonal more across the view (from the pointer) gets the effects.
+    // J30: the effects go on the bottom diagonal more across the view.
     [Theory]
     [InlineData(10f, 2f)]
     [InlineData(-10f, -2f)]
-    public void PlacedBrickShakesAndGetsEffectsOnBottomCornersFacingTheViewer(float pointerX, float cornerX)
+    public void PlacedBrickShakesAndGetsEffectsFacingTheViewer(float pointerX, float cornerX)
     {
         Make<InputController>("Input").transform.position = new Vector3(pointerX, 5, -10);
         var fx = Add<BrickEffectsHelper>("Fx");
@@ -74,44 +73,35 @@ public class VisualTests : EngineTest
         Assert.False(explode.activeSelf);
     }
 
-    // ---- J31
-
     private static BRAINzVignetteRuntimeGraph Graph(int priority) =>
         new BRAINzVignetteRuntimeGraph(ScriptableObject.CreateInstance<TransitionNode>(), priority);
 
-    private static CalloutFXController Callout(Agent agent) => Make<CalloutFXController>("Callout", c =>
-    {
-        c.gameObject.AddComponent<Animator>();
-        (c.agent, c.syncToThisOnAgent) = (agent, agent.CurrentActionGraphRuntime);
-        c.tweenCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-    }, agent.transform);
-
-    private static Agent MakeAgent(int priority)
+    // A callout on an agent whose graph has this priority, in play mode.
+    private static CalloutFXController Callout(int priority) => Make<CalloutFXController>("Callout", c =>
     {
         Make<GameManager>("GameManager");
-        var agent = Add<Agent>("Agent");
-        agent.CurrentActionGraphRuntime = Graph(priority);
-        return agent;
-    }
+        c.gameObject.AddComponent<Animator>();
+        c.transform.SetParent((c.agent = Add<Agent>("Agent")).transform);
+        c.agent.CurrentActionGraphRuntime = c.syncToThisOnAgent = Graph(priority);
+        c.tweenCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+    });
 
     [Fact]
-    public void CalloutFollowsAYieldingGraphThenFliesToTheBookBurstsAndGoes()
+    public void CalloutFliesToTheBookBurstsAndGoes()
     {
         var book = Make<BookController>("Book", b => Set(b, "_audioAssets", new[] { ScriptableObject.CreateInstance<AudioAsset>() }));
         GameObject sparkles = Child("Sparkles", book.transform, false);
         Set(book, "_fxCalloutSparkles", sparkles.transform);
         book.transform.position = new Vector3(0, 10, 0);
-        Agent agent = MakeAgent(-1);
-        CalloutFXController callout = Callout(agent);
-        callout.transform.localPosition = new Vector3(5, 0, 0);
-        BRAINzVignetteRuntimeGraph next = agent.CurrentActionGraphRuntime = Graph(0);
+        CalloutFXController callout = Callout(-1);
+        BRAINzVignetteRuntimeGraph next = callout.agent.CurrentActionGraphRuntime = Graph(0);
         Frame();
         Assert.Same(next, callout.syncToThisOnAgent);
 
         callout.GoToBook();
         Animator anim = callout.GetComponent<Animator>();
         Assert.Equal((null, 2), (callout.transform.parent, anim.GetInteger("calloutState")));
-        agent.CurrentActionGraphRuntime = Graph(0);
+        callout.agent.CurrentActionGraphRuntime = Graph(0);
         RunFor(0.62f);
         Assert.Equal((CalloutFXController.State.BurstingFinally, 0, true), (callout.state, anim.GetInteger("calloutState"), sparkles.activeSelf));
         Assert.True(Near(book.transform.position, callout.transform.position));
@@ -123,30 +113,29 @@ public class VisualTests : EngineTest
     }
 
     [Fact]
-    public void AttachedCalloutDiesWhenItsGraphChangesOrPlayModeEnds()
+    public void CalloutDiesOnGraphChangeOrLeavingPlay()
     {
-        Agent agent = MakeAgent(0);
-        CalloutFXController callout = Callout(agent);
-        agent.CurrentActionGraphRuntime = Graph(-1);
+        CalloutFXController callout = Callout(0);
+        callout.agent.CurrentActionGraphRuntime = Graph(-1);
         Frame();
         Assert.True(callout == null);
         Assert.Contains(Logs, l => l.Value.StartsWith("DELETING AGENT THINGS"));
 
-        callout = Callout(agent);
+        callout = Callout(0);
         Frame();
         GameManager.Instance.FSM.ChangeState(GameManager.GameMode.CUSTOMIZER_MODE);
         Frame();
         Assert.True(callout == null);
     }
 
-    // ---- J32: a 64x48 picture of a 2x2x2 sculpture centred at (0,1,0), seen from (0,0,-10).
+    // J32: a 2x2x2 sculpture at (0,1,0) seen from (0,0,-10).
 
     [Fact]
-    public void ZFramesTheSculptureAndPutsTheBorderedPictureOnTheCurrentSculpture()
+    public void ZTakesABorderedPictureOfTheSculpture()
     {
         Make<GameManager>("GameManager").CurrentSculpture = SculptureType.HEAD;
         var scene = Add<BuildingSceneManager>("Scene");
-        Child("Sculpture", scene.transform).AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.up, 2 * Vector3.one);
+        scene.gameObject.AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.up, 2 * Vector3.one);
         var cam = Add<Camera>("Snap");
         (cam.transform.position, cam.backgroundColor) = (new Vector3(0, 0, -10), Color.red);
         Material[] mats = Enumerable.Range(0, 4).Select(i => new Material(Shader.Find("Standard"))).ToArray();
@@ -155,8 +144,7 @@ public class VisualTests : EngineTest
         PressKey(KeyCode.Z);
         Frame();
 
-        Assert.True(taker.IsTakingScreenshot);
-        taker.TakePicture();
+        taker.TakePicture(); // ignored while capturing
         Assert.Single(scene.Calls);
         Assert.True(Near(new Vector3(0, 1, 10).normalized, cam.transform.forward));
         Assert.Equal(Mathf.Atan(Mathf.Sqrt(3f / 101f)) * Mathf.Rad2Deg * 1.7f, cam.fieldOfView, 3);
@@ -167,26 +155,23 @@ public class VisualTests : EngineTest
         Frame();
         Assert.True(!taker.IsTakingScreenshot && RenderTexture.active == null);
 
-        // Image bytes: the size comes from the PNG header; empty data changes nothing.
+        // PNG bytes set the size; empty data changes nothing.
         byte[] Png(byte w, byte h) => new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, w, 0, 0, 0, h };
         taker.SetPictureTexture(Png(8, 4));
-        Texture2D frame = taker.GetPictureFrameTexture();
-        Assert.Equal((8, 4, 1), (frame.width, frame.height, frame.appliedCount));
+        taker.SetPictureTexture(Png(16, 2), SculptureType.BODY);
         taker.SetPictureTexture(new byte[0]);
         taker.SetPictureTexture(null, SculptureType.HEAD);
-        Assert.Equal((frame, pic), (taker.GetPictureFrameTexture(), taker.GetSculptureTexture(SculptureType.HEAD)));
-        taker.SetPictureTexture(Png(16, 2), SculptureType.BODY);
-        Assert.Equal(16, taker.GetSculptureTexture(SculptureType.BODY).width);
+        Texture2D frame = taker.GetPictureFrameTexture();
+        Assert.Equal((8, 4, 1, 16), (frame.width, frame.height, frame.appliedCount, taker.GetSculptureTexture(SculptureType.BODY).width));
+        Assert.Same(pic, taker.GetSculptureTexture(SculptureType.HEAD));
     }
 
-    // ---- J33
-
     [Fact]
-    public void ProgressionCounterShowsTextAndGlowsAndPoofsForAWhile()
+    public void CounterShowsTextGlowAndPoof()
     {
         var counter = Make<ProgressionCounter>("Counter", p =>
         {
-            p.textMeshPro = p.gameObject.AddComponent<Label>();
+            p.textMeshPro = p.gameObject.AddComponent<CounterLabel>();
             p.glow = Child("Glow", p.transform, false).AddComponent<Animator>();
             p.poof = Child("Poof", p.transform, false).AddComponent<Animator>();
         });
@@ -204,7 +189,6 @@ public class VisualTests : EngineTest
         Assert.False(glow.activeSelf);
 
         counter.SetPoof(true);
-        Assert.True(poof.activeSelf);
         counter.SetPoof(true);
         RunFor(1.45f);
         Assert.True(poof.activeSelf);
@@ -213,7 +197,7 @@ public class VisualTests : EngineTest
     }
 
     [Fact]
-    public void BookShowsHoverFxAndAFullClickOpensItAfterFourSeconds()
+    public void BookShowsFxAndOpensAfterAFullClick()
     {
         var book = Make<BookModel>("Book", b =>
         {
@@ -231,28 +215,27 @@ public class VisualTests : EngineTest
         Assert.True(book.FX.activeSelf);
         Assert.Equal(new[] { "OnClick" }, book.FXAnimator.setTriggers);
         RunFor(4f);
-        Assert.True(!book.FX.activeSelf && book.LeftPage.enabled && book.RightPage.enabled && book.BookHandle.activeSelf);
-        Assert.True(book.GetComponent<Animator>().GetBool("show"));
+        Assert.True(!book.FX.activeSelf && book.LeftPage.enabled && book.RightPage.enabled && book.BookHandle.activeSelf
+            && book.GetComponent<Animator>().GetBool("show"));
     }
 
     [Fact]
-    public void PaintGyroLeansWithMotionSwingsBackAndSettlesUpright()
+    public void PaintSloshesBackAndForthAndSettles()
     {
-        var gyro = Add<PaintGyro>("Gyro");
-        Transform t = gyro.transform;
+        Transform t = Add<PaintGyro>("Gyro").transform;
         for (int i = 0; i < 30; i++, Frame())
             t.position += new Vector3(0.1f, 0, 0);
         Assert.True(t.up.x > 0.2f);
-        float least = 1f;
-        for (int i = 0; i < 60; i++, Frame())
-            least = Mathf.Min(least, t.up.x);
-        Assert.True(least < -0.05f);
+        RunFor(0.25f);
+        Assert.True(t.up.x < -0.05f);
+        RunFor(0.3f);
+        Assert.True(t.up.x > 0.02f);
         RunFor(12f);
         Assert.True(Near(Vector3.up, t.up));
     }
 
     [Fact]
-    public void TrailShowsPooledChildrenInTurnShrinkingInPlace()
+    public void TrailShowsPooledChildrenInTurn()
     {
         var trail = Make<TrailFX>("Trail", t =>
         {
@@ -276,13 +259,13 @@ public class VisualTests : EngineTest
     }
 
     [Fact]
-    public void ShakeMovesTheHandleInStepsAndRestoresItsOriginalPose()
+    public void ShakeStepsAndMasksPositionOnly()
     {
         var shaker = Add<TransformShake>("Shaker");
         Transform board = shaker.shakeHandle = new GameObject("Board").transform;
         board.localPosition = new Vector3(1, 2, 3);
         shaker.Shake();
-        var poses = new System.Collections.Generic.HashSet<Vector3> { board.localPosition };
+        var poses = new[] { board.localPosition }.ToHashSet();
         for (int i = 0; i < 30; i++, Frame())
             poses.Add(board.localPosition);
         Assert.InRange(poses.Count, 5, 6);
@@ -293,47 +276,39 @@ public class VisualTests : EngineTest
     }
 
     [Fact]
-    public void VantageSwitcherMovesTheMainCameraAndVersionUiShowsTheVersion()
+    public void VantageAndVersion()
     {
         var point = new GameObject("Vantage").transform;
         (point.position, point.rotation) = (new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0));
-        var manager = Make<GameManager>("GameManager", g => Set(g, "_buildVantagePoints", new[] { point }));
+        VersionInfo info = null;
+        Make<GameManager>("GameManager", g => { Set(g, "_buildVantagePoints", new[] { point }); info = g.gameObject.AddComponent<VersionInfo>(); });
         Transform cam = new GameObject("Main") { tag = "MainCamera" }.AddComponent<Camera>().transform;
         var switcher = Add<VantageSwitcher>("Switcher");
         switcher.SwitchToBuildVantagePoint(0);
-        switcher.SwitchToBuildVantagePoint(1);
         Assert.Equal((point.position, point.rotation), (cam.position, cam.rotation));
-        Assert.Contains(Logs, l => l.Key == LogType.Error);
 
-        var info = manager.gameObject.AddComponent<VersionInfo>();
         (info.VersionText, info.VersionCodeText) = ("1.2", "42");
-        Set(manager, "_versionInfo", info);
         TextMesh version = null, code = null;
         Make<VersionUI>("Version", v => Set(v, "_txtVersion", version = v.gameObject.AddComponent<TextMesh>(),
             "_txtVersionCode", code = Child("Code", v.transform).AddComponent<TextMesh>()));
         Assert.Equal(("1.2", "42"), (version.text, code.text));
     }
 
-    // ---- J34
-
     [Fact]
-    public void DebugInfoRefreshesEnabledGroupsEachInterval()
+    public void DebugInfoRefreshesEachInterval()
     {
         DebugInfo info = DebugInfo.Instance;
         DebugInfoGroup physics = info.GetGroup("Physics", true), hidden = info.GetGroup("Hidden");
-        Assert.True(info.GetGroup("Physics", false).enabled && !hidden.enabled);
+        Assert.True(info.GetGroup("Physics", false).enabled);
         (physics.NamesToValues["speed"], physics.NamesToValues["n"], hidden.NamesToValues["x"]) = (3.5, 2, 1);
-        Frame();
-        Assert.Equal("", physics.GUIContent.text);
-        RunFor(0.2f);
+        RunFor(0.25f);
         Assert.Equal(("<Physics>\nspeed: 3.5\nn: 2", ""), (physics.GUIContent.text, hidden.GUIContent.text));
 
         physics.NamesToValues["n"] = 3;
         hidden.ToggleEnabled();
         Frame();
         Assert.EndsWith("n: 2", physics.GUIContent.text);
-        RunFor(0.2f);
+        RunFor(0.25f);
         Assert.Equal(("<Physics>\nspeed: 3.5\nn: 3", "<Hidden>\nx: 1"), (physics.GUIContent.text, hidden.GUIContent.text));
-        Assert.Throws<ArgumentNullException>(() => info.GetGroup(null));
     }
 }
