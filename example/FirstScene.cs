@@ -1,10 +1,12 @@
 using System.Reflection;
 using Pathfinding;
 using Pathfinding.RVO;
+using RENNOTIA.BriviRex.Core;
 using RENNOTIA.BriviRex.Prototype.BRAINz;
 using RENNOTIA.BriviRex.Prototype.PlayControl;
 using RENNOTIA.BriviRex.Prototype.Pointer;
 using RENNOTIA.Daydream;
+using RENNOTIA.Entities;
 using UnityEngine;
 
 // The host's part of the start: the first scene (build index 0) made from the game's real classes,
@@ -50,7 +52,14 @@ public static class FirstScene
 
     public static void RegisterMainScene()
     {
-        EngineHost.RegisterScene(MainSceneIndex, MainSceneName, () => new GameObject("MainSceneRoot"));
+        EngineHost.RegisterScene(MainSceneIndex, MainSceneName, () =>
+        {
+            // The scene's services come first, so the objects after them can locate them.
+            var services = new GameObject("Services");
+            services.AddComponent<EntityTracker>();
+            services.AddComponent<TangoUIManager>();
+            new GameObject("MainSceneRoot");
+        });
     }
 
     private static GameObject BuildCharacterPrefab()

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Pathfinding;
 using RENNOTIA.BriviRex.Prototype.Pointer;
+using RENNOTIA.Core;
 using RENNOTIA.Daydream;
+using RENNOTIA.Entities;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -51,6 +53,7 @@ public class StartTests : EngineTest
         }
         Assert.Equal(FirstScene.MainSceneName, SceneManager.GetActiveScene().name);
         Assert.NotNull(GameObject.Find("MainSceneRoot"));
+        Assert.NotNull(Services.Locate<IEntityTracker>());
         Assert.Contains(0.6f, barScales);
         Assert.Equal(barScales.OrderBy(x => x), barScales);
 
