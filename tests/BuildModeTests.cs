@@ -312,14 +312,14 @@ public class BuildModeTests : EngineTest
         Page(_bar.HintRightPressed, -200);
         Page(_bar.HintRightPressed, -200); // last page: bounce, next off
         Assert.False(_next.interactable);
-        Page(_bar.HintLeftPressed, -100);
-        Assert.True(_next.interactable);
 
-        // Leaving re-enables both; entering again on a middle page keeps both on.
+        // Leaving re-enables both; entering on the last page turns next off again.
         _bar.Enter(false);
         Assert.True(_next.interactable && _prev.interactable);
         _bar.Enter(true);
-        Assert.True(_next.interactable && _prev.interactable);
+        Assert.False(_next.interactable);
+        Page(_bar.HintLeftPressed, -100);
+        Assert.True(_next.interactable);
     }
 
     [Fact]

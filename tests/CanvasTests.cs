@@ -20,6 +20,7 @@ public class CanvasTests : EngineTest
         go.SetActive(false);
         var content = new GameObject("Content");
         content.transform.SetParent(go.transform);
+        content.AddComponent<UnityEngine.UI.RectMask2D>();
         var curve = content.AddComponent<CurveScaleAnimation>();
         curve.scaleTransform = content.transform;
         curve.animationDuration = 0.5f;
@@ -50,6 +51,7 @@ public class CanvasTests : EngineTest
     }
 
     private static float Scale(ManagedCanvas canvas) => canvas.transform.GetChild(0).localScale.x;
+    private static bool Mask(ManagedCanvas canvas) => canvas.GetComponentInChildren<UnityEngine.UI.RectMask2D>(true).enabled;
 
     [Fact]
     public void CanvasStackShowsDismissesAndOccludes()
@@ -63,11 +65,12 @@ public class CanvasTests : EngineTest
         Assert.Same(manager, service);
         AssertStates(a, b, c, Out, Out, Out);
         Assert.False(a.Canvas.enabled);
+        Assert.False(Mask(a));
 
         // The first canvas on an empty stack snaps in.
         service.ShowOnTop(eA);
         Assert.Equal(In, a.Visibility);
-        Assert.True(a.Canvas.enabled);
+        Assert.True(a.Canvas.enabled && Mask(a));
         Assert.Same(eA, manager.Top);
 
         // The next one animates in over the old top, which is hidden once it is covered.
@@ -105,7 +108,7 @@ public class CanvasTests : EngineTest
         Assert.False(manager.IsShown(eB));
         EngineHost.RunFor(0.6f);
         Assert.Equal(Out, b.Visibility);
-        Assert.False(b.Canvas.enabled);
+        Assert.False(b.Canvas.enabled || Mask(b));
         Assert.Same(eA, manager.Top);
 
         manager.DismissAll();
@@ -183,10 +186,11 @@ public class CanvasTests : EngineTest
         Assert.Equal(1f, curve.fadeGroup.alpha);
         Assert.True(curve.fadeGroup.interactable);
 
-        // Every child scales out and back.
+        // Every child scales out and back in to its original scale times the curve's end value.
         Transform small = new GameObject("Small").transform, big = new GameObject("Big").transform;
         var children = go.AddComponent<ScaleChildrenTransition>();
         children.scaleTransform = new[] { small, big };
+        children.scaleCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 2f));
         children.animationDuration = 0.5f;
         children.TransitionOut(t => completed++);
         EngineHost.RunFor(0.55f);
@@ -195,7 +199,7 @@ public class CanvasTests : EngineTest
         children.TransitionIn(t => completed++);
         EngineHost.RunFor(0.55f);
         Assert.Equal(3, completed);
-        Assert.Equal(new[] { 1f, 1f }, new[] { small.localScale.x, big.localScale.x });
+        Assert.Equal(new[] { 2f, 2f }, new[] { small.localScale.x, big.localScale.x });
 
         // The animator transition sets its trigger and completes after the state length plus 0.1 s.
         var animator = go.AddComponent<Animator>();

@@ -21,6 +21,8 @@ public class JsonSettings : ScriptableObject
     [SerializeField] private string _mode;
     public string Mode => _mode;
     public void SetMode(string mode) => _mode = mode;
+    public bool Enabled { get; private set; }
+    void OnEnable() => Enabled = true;
 }
 
 public class JsonPayload
@@ -68,7 +70,7 @@ public class DataTests : EngineTest, IDisposable
     public void IndexLooksUpEntriesPathsCategoriesAndLoads()
     {
         var index = MakeIndex();
-        Assert.True(index.TryGuidToIndexEntry(Lamp, out IndexEntry entry));
+        Assert.True(index.TryGuidToIndexEntry(Lamp, out IndexEntry entry) && index.GuidExists(Lamp) && index.GuidExists(new Guid(Statue)));
         Assert.Same(entry, index.AssetPathToEntry[entry.AssetPath]);
         Assert.Equal("Props/Lamp", index.GuidToResourcePath(Lamp));
         Assert.Equal("Ding", index.GuidToResourcePath(new Guid(Ding)));
@@ -159,7 +161,7 @@ public class DataTests : EngineTest, IDisposable
         {
             Assert.Equal((payload.V2, payload.V3, payload.V4, payload.Rotation, 42), (copy.V2, copy.V3, copy.V4, copy.Rotation, copy.Secret));
             Assert.NotSame(settings, copy.Settings);
-            Assert.Equal((2.5f, "fast"), (copy.Settings.Speed, copy.Settings.Mode));
+            Assert.Equal((2.5f, "fast", true), (copy.Settings.Speed, copy.Settings.Mode, copy.Settings.Enabled));
             Assert.Equal(3f, Assert.IsType<JsonCircle>(copy.Shape).Radius);
             Assert.Equal(4, copy.A.Size);
             Assert.Same(copy.A, copy.B);

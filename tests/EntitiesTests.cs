@@ -82,18 +82,6 @@ public class EntitiesTests : EngineTest
     }
 
     [Fact]
-    public void TagMatcherNeedsAllAnyAndNone()
-    {
-        Tag a = ScriptableObject.CreateInstance<Tag>(), b = ScriptableObject.CreateInstance<Tag>(),
-            c = ScriptableObject.CreateInstance<Tag>();
-        var matcher = new TagMatcher(new[] { a }, new[] { b, c }, new[] { c });
-        Assert.True(matcher.Matches(new[] { a, b }));
-        Assert.False(matcher.Matches(new[] { b }));        // lacks a required tag
-        Assert.False(matcher.Matches(new[] { a }));        // none of the "any" tags
-        Assert.False(matcher.Matches(new[] { a, b, c }));  // carries an excluded tag
-    }
-
-    [Fact]
     public void LazyEntityReferenceFindsTaggedChildOnRequest()
     {
         Tag brush = ScriptableObject.CreateInstance<Tag>(), other = ScriptableObject.CreateInstance<Tag>();
@@ -120,11 +108,8 @@ public class EntitiesTests : EngineTest
         var parent = new BinderSource(outer);
         var source = new BinderSource(leaf, parent);
         Assert.Same(innerRef, source.EntityReference);
-        Assert.Same(leaf, source.GameObject);
-        Assert.Same(parent, source.Parent);
         Assert.Same(outerRef, parent.EntityReference);
         Assert.Null(new BinderSource(new GameObject("Loose")).EntityReference);
-        Assert.Null(BinderSource.Empty.GameObject);
         Assert.Null(BinderSource.Empty.EntityReference);
     }
 

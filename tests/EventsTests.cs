@@ -3,6 +3,7 @@ using System.Linq;
 using RENNOTIA.BriviRex;
 using RENNOTIA.BriviRex.Controllers;
 using RENNOTIA.BriviRex.GlobalEvents;
+using RENNOTIA.BriviRex.Pointer;
 using RENNOTIA.BriviRex.Prototype.Bricks;
 using UnityEngine;
 using UnityEngine.Events;
@@ -53,18 +54,29 @@ public class EventsTests : EngineTest
         listener.Response.AddListener(d => { received = d; order.Add("typed"); });
         var group = go.AddComponent<GlobalEventListener>();
         group.SubordinateListeners.Add(listener);
+        var pointerEvent = ScriptableObject.CreateInstance<PointerInteractableGlobalEvent>();
+        var pointer = go.AddComponent<InteractionPointerGlobalEventListener>();
+        pointer.GlobalEvent = pointerEvent;
+        var targetObject = new GameObject("Target");
+        targetObject.SetActive(false); // only a payload: it never wakes
+        var target = targetObject.AddComponent<PointerInteractable>();
+        pointer.Response.AddListener(p => order.Add(p == target ? "pointer" : "?"));
+        group.SubordinateListeners.Add(pointer);
         go.SetActive(true);
 
         ev.Raise(data);
+        pointerEvent.Raise(target);
         Assert.Same(data, received);
-        Assert.Equal(new[] { "untyped", "typed" }, order);
+        Assert.Equal(new[] { "untyped", "typed", "pointer" }, order);
 
         // The group switches its subordinate off, which unregisters it.
         group.enabled = false;
-        Assert.False(listener.enabled);
+        Assert.False(listener.enabled || pointer.enabled);
         received = null;
         ev.Raise(data);
+        pointerEvent.Raise(target);
         Assert.Null(received);
+        Assert.Equal("untyped", order.Last()); // registered directly, so it still hears
 
         group.enabled = true;
         Assert.True(listener.enabled);

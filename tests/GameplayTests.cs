@@ -118,7 +118,7 @@ public class GameplayTests : EngineTest
         EngineHost.SendMessage(plane, "OnCollisionEnter", new Collision(loose));
         EngineHost.SendMessage(plane, "OnCollisionEnter", new Collision(body.AddComponent<BoxCollider>()));
         EngineHost.Frame();
-        Assert.True(loose != null && body != null && brick != null);
+        Assert.True(loose != null && body != null && brick != null && EngineHost.Logs.Count == 0);
 
         EngineHost.SendMessage(plane, "OnCollisionEnter", new Collision(a));
         EngineHost.Frame();
@@ -145,10 +145,11 @@ public class GameplayTests : EngineTest
     {
         BrickRotateTrigger zone = RotateZone(clockwise);
         var (brick, a, b) = Brick("Brick");
+        Quaternion tilt = brick.transform.rotation = Quaternion.Euler(30, 0, 0);
 
         Trigger(zone, "OnTriggerEnter", a);
         Trigger(zone, "OnTriggerEnter", b);
-        Assert.True(Near(Quaternion.Euler(0, degrees, 0), brick.transform.rotation));
+        Assert.True(Near(Quaternion.Euler(0, degrees, 0) * tilt, brick.transform.rotation));
         Assert.Equal(new[] { "Rotate" }, zone.animator.triggerLog);
         Assert.Single(EngineHost.Logs, l => l.Value.StartsWith("TrivialAudioPool plays Whoosh"));
     }

@@ -108,7 +108,7 @@ public class GfxTests : EngineTest
         SerializedFields.Set(animator, "startValue", 2f);
         SerializedFields.Set(animator, "endValue", 4f);
         SerializedFields.Set(animator, "duration", 1f);
-        SerializedFields.Set(animator, "curve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+        SerializedFields.Set(animator, "curve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.25f), new Keyframe(1f, 1f)));
         go.SetActive(true);
         EngineHost.SendMessage(go, "OnValidate", null); // the editor's OnValidate fills in the default property names
 
@@ -138,7 +138,7 @@ public class GfxTests : EngineTest
         // The float runs from 2 to 4 along the curve over one second, ending on curve(1).
         animator.Animate();
         EngineHost.RunFor(0.5f);
-        Assert.InRange(mine.GetFloat("_FloatProperty"), 2.9f, 3.1f);
+        Assert.InRange(mine.GetFloat("_FloatProperty"), 2.4f, 2.6f);
         EngineHost.RunFor(0.6f);
         Assert.Equal(4f, mine.GetFloat("_FloatProperty"));
         Assert.Equal(4f, number.value);
@@ -238,6 +238,7 @@ public class GfxTests : EngineTest
         Assert.Same(buffer, material.GetTexture(ShaderLib.Variables.ID_sgDistortionTex));
         var clear = new Color(0.5f, 0.5f, 1f, 0f);
         Assert.Equal(clear, ReadPixel(buffer));
+        Assert.Null(RenderTexture.active); // the clear restored the active target
 
         var bufferCamera = GameObject.Find("OffscreenBufferCamera").GetComponent<Camera>();
 
@@ -276,6 +277,7 @@ public class GfxTests : EngineTest
         camera.AddComponent<Camera>();
         camera.AddComponent<ImageFXBase>();
         Assert.True(Logged(LogType.Exception, typeof(AssertException).FullName) && Logged(LogType.Exception, "needs render textures"));
+        EngineHost.Logs.Clear(); // that exception was the point
     }
 
     [Fact]

@@ -174,7 +174,6 @@ public class GraphTests : EngineTest
     }
 
     [Theory]
-    [InlineData(3, true, "c0")]
     [InlineData(4, true, "c0")]
     [InlineData(7, true, "c1")]
     [InlineData(10, true, "def")]

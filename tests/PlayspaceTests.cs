@@ -217,10 +217,10 @@ public class PlayspaceTests : EngineTest
         EngineHost.Frames(3);
         _ui.AdjustRotationIfActive(30); // finalized: ignored
 
-        // Entering a corner replace wraps 100 into [-45, 45]: 10; +50 gives -30, then -30 gives 30.
+        // Entering a corner replace wraps 100 into [-45, 45]: 10; +230 gives -30, then -40 gives 20.
         _ui.CornerClick(Markers[1]);
         Tap();
-        float[] steps = { 0, 50, -30 }, expected = { 10, 330, 30 };
+        float[] steps = { 0, 230, -40 }, expected = { 10, 330, 20 };
         for (int i = 0; i < steps.Length; i++)
         {
             _ui.AdjustRotationIfActive(steps[i]);

@@ -50,7 +50,7 @@ public class VisualTests : EngineTest
         Frame();
 
         fx.PlaceBrick(brick);
-        Vector3 c = brick.Center, view = c - new Vector3(pointerX, 5, -10);
+        Vector3 c = brick.transform.position + 0.5f * Vector3.up, view = c - new Vector3(pointerX, 5, -10);
         Assert.NotEqual(Vector3.zero, brick.transform.position);
         Transform[] e = fx.GetComponentsInChildren<Animator>().Select(a => a.transform).ToArray();
         Assert.True(Near(c + new Vector3(cornerX, -0.5f, 1), e[0].position) && Near(c + new Vector3(-cornerX, -0.5f, -1), e[1].position));
@@ -150,7 +150,7 @@ public class VisualTests : EngineTest
         Assert.Equal(Mathf.Atan(Mathf.Sqrt(3f / 101f)) * Mathf.Rad2Deg * 1.7f, cam.fieldOfView, 3);
         Texture2D pic = taker.GetSculptureTexture(SculptureType.HEAD);
         Assert.Equal((64, 48, Color.red, Color.red), (pic.width, pic.height, pic.GetPixel(20, 20), pic.GetPixel(43, 27)));
-        foreach (var (x, y) in new[] { (19, 30), (44, 30), (30, 19), (30, 28) })
+        foreach (var (x, y) in new[] { (19, 24), (44, 24), (30, 19), (30, 28) })
             Assert.Equal(Color.black, pic.GetPixel(x, y));
         Frame();
         Assert.True(!taker.IsTakingScreenshot && RenderTexture.active == null);
@@ -214,7 +214,9 @@ public class VisualTests : EngineTest
         book.OnHoverChange(false);
         Assert.True(book.FX.activeSelf);
         Assert.Equal(new[] { "OnClick" }, book.FXAnimator.setTriggers);
-        RunFor(4f);
+        RunFor(3.95f);
+        Assert.True(book.FX.activeSelf);
+        RunFor(0.1f);
         Assert.True(!book.FX.activeSelf && book.LeftPage.enabled && book.RightPage.enabled && book.BookHandle.activeSelf
             && book.GetComponent<Animator>().GetBool("show"));
     }

@@ -230,7 +230,8 @@ namespace UnityEngine
                 any = false;
                 foreach (MonoBehaviour mb in s_behaviours.ToArray())
                 {
-                    if (!mb._started && IsRunning(mb))
+                    // As in the engine, a behaviour destroyed before its first frame never starts.
+                    if (!mb._started && IsRunning(mb) && !s_destroyQueue.Contains(mb) && !s_destroyQueue.Contains(mb._gameObject))
                     {
                         mb._started = true;
                         any = true;
