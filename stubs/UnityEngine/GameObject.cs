@@ -140,6 +140,17 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Cannot add component of type " + componentType.Name);
             }
+            // Components the type requires come first, as in the engine.
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type type in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+                {
+                    if (type != null && GetComponent(type) == null)
+                    {
+                        AddComponent(type);
+                    }
+                }
+            }
             var c = (Component)CreateBlank(componentType);
             c._gameObject = this;
             FillSerializedFields(c);
