@@ -4,10 +4,10 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
 {
     /// <summary>
     /// The on-screen paint button. PaintButtonState
-    /// shows the look of that state (Looks holds one object per PaintButtonMode value, in order)
+    /// shows the look of that state (StateLooks: one object per PaintButtonMode value, in order)
     /// and hides the others.
     /// </summary>
-    public class PaintButtonUI : MonoBehaviour
+    public class PaintButtonUI : StateLooks<PaintButtonUI.PaintButtonMode>
     {
         public enum PaintButtonMode
         {
@@ -18,24 +18,16 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
 
         public static PaintButtonUI Instance { get; private set; }
 
-        public GameObject[] Looks = new GameObject[0];
-
-        private PaintButtonMode _state = PaintButtonMode.PaintIdle;
-
         public PaintButtonMode PaintButtonState
         {
-            get { return _state; }
-            set
-            {
-                _state = value;
-                ShowLook();
-            }
+            get { return State; }
+            set { State = value; }
         }
 
-        private void Awake()
+        protected override void Awake()
         {
             Instance = this;
-            ShowLook();
+            base.Awake();
         }
 
         private void OnDestroy()
@@ -43,17 +35,6 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
             if (Instance == this)
             {
                 Instance = null;
-            }
-        }
-
-        private void ShowLook()
-        {
-            for (int i = 0; i < Looks.Length; i++)
-            {
-                if (Looks[i] != null)
-                {
-                    Looks[i].SetActive(i == (int)_state);
-                }
             }
         }
     }

@@ -4,10 +4,10 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
 {
     /// <summary>
     /// The screen-centre reticle of the AR UI. ReticleState
-    /// shows the look of that state (Looks holds one object per ReticleMode value, in order)
+    /// shows the look of that state (StateLooks: one object per ReticleMode value, in order)
     /// and hides the others.
     /// </summary>
-    public class TangoReticleUI : MonoBehaviour
+    public class TangoReticleUI : StateLooks<TangoReticleUI.ReticleMode>
     {
         public enum ReticleMode
         {
@@ -21,24 +21,16 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
 
         public static TangoReticleUI Instance { get; private set; }
 
-        public GameObject[] Looks = new GameObject[0];
-
-        private ReticleMode _state = ReticleMode.HandIdle;
-
         public ReticleMode ReticleState
         {
-            get { return _state; }
-            set
-            {
-                _state = value;
-                ShowLook();
-            }
+            get { return State; }
+            set { State = value; }
         }
 
-        private void Awake()
+        protected override void Awake()
         {
             Instance = this;
-            ShowLook();
+            base.Awake();
         }
 
         private void OnDestroy()
@@ -46,17 +38,6 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
             if (Instance == this)
             {
                 Instance = null;
-            }
-        }
-
-        private void ShowLook()
-        {
-            for (int i = 0; i < Looks.Length; i++)
-            {
-                if (Looks[i] != null)
-                {
-                    Looks[i].SetActive(i == (int)_state);
-                }
             }
         }
     }
