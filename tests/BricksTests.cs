@@ -87,6 +87,11 @@ public class BricksTests : EngineTest
         // Toggling rebuilds them.
         auto.enabled = true;
         Assert.Equal(2, plate.GetFreeConnectionFields().Count);
+
+        // A brick that goes frees the studs it sat on.
+        Object.Destroy(onStud.gameObject);
+        EngineHost.Frame();
+        Assert.Equal(3, plate.GetFreeConnectionFields().Count);
     }
 
     [Fact]

@@ -39,11 +39,12 @@ public class JsonPayload
     public JsonShape Shape;
     public JsonPart A, B;
     public GameObject Prefab;
+    public TextAsset Head;
 }
 
 public class DataTests : EngineTest, IDisposable
 {
-    const string Lamp = "0a1b2c3d4e5f60718293a4b5c6d7e8f9", Ding = "11111111222233334444555555555555", Statue = "99999999888877776666555555555555";
+    const string Lamp = "0a1b2c3d4e5f60718293a4b5c6d7e8f9", Ding = "11111111222233334444555555555555", Statue = "99999999888877776666555555555555", DefaultHead = "aaaaaaaa222233334444555555555555";
     const int Model = (int)AssetCategories.Model, Audio = (int)AssetCategories.Audio;
     readonly string _root = Directory.CreateTempSubdirectory("h5-index").FullName.Replace('\\', '/');
     GameObject _lamp;
@@ -130,15 +131,18 @@ public class DataTests : EngineTest, IDisposable
     public void JsonRoundTripsValuesPrivateFieldsScriptableObjectsTypesReferencesAndTokens()
     {
         var index = MakeIndex();
+        // A text asset under a Resources folder that ships with the code is tokenised too.
+        index.Entries.Add(new IndexEntry { AssetPath = "Assets/Resources/Characters/lxfml/DefaultHead.lxfml", Guid = DefaultHead, AssetCategory = Model });
+        index.OnAfterDeserialize();
         var config = ScriptableObject.CreateInstance<JsonConfig>();
-        foreach (var (field, value) in new (string, object)[] { ("_typeNames", new[] { typeof(GameObject).AssemblyQualifiedName, "System.String", "No.Such" }), ("_serializationConverter", index) })
+        foreach (var (field, value) in new (string, object)[] { ("_typeNames", new[] { typeof(GameObject).AssemblyQualifiedName, "System.String", "No.Such", typeof(TextAsset).AssemblyQualifiedName }), ("_serializationConverter", index) })
         {
             typeof(JsonConfig).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(config, value);
         }
         config.OnAfterDeserialize();
         Assert.Same(config, Services.Locate<IJsonConfig>());
         Assert.Same(index, config.Resolver);
-        Assert.Equal(new[] { typeof(GameObject) }, config.ResolveTypes);
+        Assert.Equal(new[] { typeof(GameObject), typeof(TextAsset) }, config.ResolveTypes);
 
         var settings = ScriptableObject.CreateInstance<JsonSettings>();
         settings.Speed = 2.5f;
@@ -148,10 +152,12 @@ public class DataTests : EngineTest, IDisposable
         {
             V2 = new Vector2(1, 2), V3 = new Vector3(3, 4, 5), V4 = new Vector4(6, 7, 8, 9), Rotation = new Quaternion(0.5f, 0.5f, 0.5f, 0.5f),
             Settings = settings, Shape = new JsonCircle { Label = "c", Radius = 3 }, A = part, B = part, Prefab = _lamp,
+            Head = index.Load<TextAsset>(DefaultHead),
         };
         var serializer = new JsonSerializer();
         string json = serializer.SerializeObject(payload, false);
         Assert.Contains($"\"Prefab\":\"{Lamp}\"", json);
+        Assert.Contains($"\"Head\":\"{DefaultHead}\"", json);
         Assert.Contains("\"$type\":\"JsonCircle, Tests\"", json);
         Assert.Contains("\"B\":{\"$ref\":", json);
 
@@ -166,6 +172,7 @@ public class DataTests : EngineTest, IDisposable
             Assert.Equal(4, copy.A.Size);
             Assert.Same(copy.A, copy.B);
             Assert.Same(_lamp, copy.Prefab);
+            Assert.Same(payload.Head, copy.Head);
         }
     }
 

@@ -90,6 +90,7 @@ namespace LEGO
         private void OnDisable()
         {
             _enabledBricks.Remove(this);
+            ClearAllConnections();
         }
 
         public List<ConnectionField> GetFreeConnectionFields()

@@ -45,7 +45,8 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> s_registry = new Dictionary<string, Object>();
 
-        // A registered asset of that type, otherwise a file Resources/<path>.<any extension> as a TextAsset; null if neither.
+        // A registered asset of that type, otherwise a file Resources/<path>.<any extension> as a TextAsset, kept as that
+        // path's one asset from then on; null if neither.
         public static T Load<T>(string path) where T : Object
         {
             if (s_registry.TryGetValue(Normalize(path), out Object asset))
@@ -54,7 +55,12 @@ namespace UnityEngine
             }
             if (typeof(T).IsAssignableFrom(typeof(TextAsset)))
             {
-                return LoadText(path) as T;
+                TextAsset text = LoadText(path);
+                if (text != null)
+                {
+                    Register(path, text);
+                }
+                return text as T;
             }
             return null;
         }
