@@ -143,6 +143,15 @@ public class GfxTests : EngineTest
         Assert.Equal(4f, mine.GetFloat("_FloatProperty"));
         Assert.Equal(4f, number.value);
         Assert.Equal(0.25f, shared.GetFloat("_FloatProperty"));
+        // UpdateValue overrides a running animation; ResetProperty puts back the original's values.
+        animator.Animate();
+        EngineHost.RunFor(0.3f);
+        animator.UpdateValue(9f);
+        EngineHost.RunFor(1f);
+        Assert.Equal(9f, mine.GetFloat("_FloatProperty"));
+        modifier.ResetProperty(parent, "_Color");
+        modifier.ResetProperty(parent, "_FloatProperty");
+        Assert.Equal((Color.red, 0.25f), (mine.GetColor("_Color"), mine.GetFloat("_FloatProperty")));
 
         // The whole material back to the original.
         modifier.ResetMaterial(parent);
@@ -176,7 +185,7 @@ public class GfxTests : EngineTest
     public void MaterialPropertyBlockOverride_AppliesOneBlockAndClearsOnDisable(bool recursive)
     {
         Material shared = MakeMaterial("Shared");
-        MeshRenderer parent = MakeRenderers(shared, shared);
+        MeshRenderer parent = MakeRenderers(shared, shared, childActive: false);
         Renderer child = Child(parent);
         var go = new GameObject("Override");
         go.SetActive(false);
@@ -262,6 +271,7 @@ public class GfxTests : EngineTest
         Assert.True(material == null);
         fx.enabled = true;
         Assert.True(Get<Material>(fx, "material") != null);
+        Assert.Same(buffer, Get<OffscreenBufferCamera>(fx, "offscreenBuffer").Buffer); // the buffer is kept
     }
 
     [Fact]

@@ -258,6 +258,10 @@ public class VisualTests : EngineTest
         Assert.Equal(("011", Vector3.zero), (Active(), parts[0].localPosition));
         Frame(0.1f);
         Assert.Equal("101", Active());
+        // The time left over counts towards the next particle.
+        Frame(0.15f);
+        Frame(0.06f);
+        Assert.Equal("011", Active());
     }
 
     [Fact]

@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using RENNOTIA.BriviRex.GFX.VOcc;
 using UnityEngine;
 using Xunit;
@@ -66,11 +68,26 @@ public class VoxelTests : EngineTest
         Assert.Equal(All & ~VolumeAxis.PosY, b.occludingAxis);
         Assert.Equal(aVisible ? All : All & ~VolumeAxis.PosY, a.occludingAxis);
 
-        // A redraw starts again from fully occluded faces and fresh cells.
+        // A redraw starts again from fully occluded faces, fresh cells and no ray lines.
         volume.axis = VolumeAxis.None;
         EngineHost.SendMessage(volume.gameObject, "OnDrawGizmos", null);
         Assert.Equal(All, c.occludingAxis);
         Assert.Single(c.volumeCoordinates);
+        Assert.Empty((IEnumerable)typeof(VoxelVolume).GetField("castLines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(volume));
+    }
+
+    // On a 2x2x2 grid every cast, from either side, records the cell it scanned.
+    [Fact]
+    public void DrawGizmos_CastsRecordTheCellTheyScan()
+    {
+        VoxelVolume volume = MakeVolume(All);
+        MakeVoxel(volume, 0, 0, 0);
+        MakeVoxel(volume, 1, 1, 1);
+
+        EngineHost.SendMessage(volume.gameObject, "OnDrawGizmos", null);
+
+        Assert.Equal(12, volume.castResults.Count);
+        Assert.Equal(volume.castResults.Select(b => new VoxelCoordinate((int)b.min.x, (int)b.min.y, (int)b.min.z)), volume.castResultCoords);
     }
 
     // Side view:  . A      Casting from -x hits A (passing the empty cell beside it) and B;

@@ -65,11 +65,10 @@ namespace RENNOTIA.BriviRex.VFX
         {
             timer += Time.deltaTime;
             
-            // At most one particle starts per frame, and the timer resets to zero, so any time
-            // left over is lost.
+            // At most one particle starts per frame; the time left over counts towards the next.
             if (timer >= Period)
             {
-                timer = 0f;
+                timer -= Period;
                 StartCoroutine(StartParticle(pool[counter]));
                 // The pool is used in a ring; with 4 children the order is 0,1,2,3,0. If Lifetime
                 // is longer than pool length times Period, a child is restarted while it is still

@@ -44,15 +44,14 @@ namespace RENNOTIA.GFX.ImageEffects
 		{
 			base.OnEnable();
 
-			// Created only once and kept across disable and enable, while a new buffer camera is
-			// created on every enable.
+			// Created only once and kept across disable and enable, as is the buffer camera below.
 			if (replacementDef == null)
 			{
 				replacementDef = ReplacementShaderDefinition.Create(replacementShader, "Distortion");
 			}
 
 			// Sizes are truncated: at 1920x1080 with bufferSize 0.8 the buffer is 1536x864.
-			offscreenBuffer = OffscreenBufferCamera.Create(
+			offscreenBuffer = offscreenBuffer ?? OffscreenBufferCamera.Create(
 				(int)(sourceCamera.pixelWidth * bufferSize),
 				(int)(sourceCamera.pixelHeight * bufferSize),
 				DepthBufferSize.ZERO,

@@ -62,9 +62,9 @@ namespace RENNOTIA.GFX.Materials
 			{
 				for (int i = 0; i < managedRenderers.Length; i++)
 				{
-					// Without includeInactive, renderers on inactive children are skipped; each
-					// managed renderer itself is included.
-					collectedRenderers.AddRange(managedRenderers[i].GetComponentsInChildren<Renderer>());
+					// Renderers on inactive children are included too, as is each managed renderer
+					// itself.
+					collectedRenderers.AddRange(managedRenderers[i].GetComponentsInChildren<Renderer>(true));
 				}
 			}
 			else

@@ -183,27 +183,26 @@ namespace RENNOTIA.GFX.Materials
 			ApplyProperty(data);
 		}
 		/// <summary>
-		/// Copies the original's value into the instance; a keyword instead resets the data's bool,
-		/// which the following apply then writes.
+		/// Sets the data's value from the original, which the following apply then writes.
 		/// </summary>
 		private void ResetPropertyInternal(MaterialPropertyData data)
 		{
 			switch (data.Type)
 			{
 				case MaterialPropertyType.Color:
-					instancedMaterial.SetColor(data.id, originalMaterial.GetColor(data.id));
+					((MaterialColorPropertyData)data).SetValue(originalMaterial.GetColor(data.id));
 					break;
 				case MaterialPropertyType.Float:
-					instancedMaterial.SetFloat(data.id, originalMaterial.GetFloat(data.id));
+					((MaterialFloatPropertyData)data).SetValue(originalMaterial.GetFloat(data.id));
 					break;
 				case MaterialPropertyType.Matrix:
-					instancedMaterial.SetMatrix(data.id, originalMaterial.GetMatrix(data.id));
+					((MaterialMatrixPropertyData)data).SetValue(originalMaterial.GetMatrix(data.id));
 					break;
 				case MaterialPropertyType.Texture:
-					instancedMaterial.SetTexture(data.id, originalMaterial.GetTexture(data.id));
+					((MaterialTexturePropertyData)data).SetValue(originalMaterial.GetTexture(data.id));
 					break;
 				case MaterialPropertyType.Vector:
-					instancedMaterial.SetVector(data.id, originalMaterial.GetVector(data.id));
+					((MaterialVectorPropertyData)data).SetValue(originalMaterial.GetVector(data.id));
 					break;
 				case MaterialPropertyType.Keyword:
 					MaterialKeywordPropertyData keywordData = data as MaterialKeywordPropertyData;

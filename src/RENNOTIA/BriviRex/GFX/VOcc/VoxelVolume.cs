@@ -194,6 +194,7 @@ namespace RENNOTIA.BriviRex.GFX.VOcc
             // therefore redraws the hits of every axis that ran before it, in its own colour.
             castResults.Clear();
             castResultCoords.Clear();
+            castLines.Clear();
             if ((axis & VolumeAxis.PosX) != 0)
             {
                 Gizmos.color = new Color(1f, 0, 0, 0.15f);
@@ -210,8 +211,6 @@ namespace RENNOTIA.BriviRex.GFX.VOcc
                     {
                         Gizmos.DrawLine(castLines[i].origin, castLines[i].origin + (castLines[i].direction * 0.25f));
                     }
-                    // Ray lines are only cleared when drawRays is on. With it off, they keep
-                    // growing for as long as the component draws gizmos.
                     castLines.Clear();
                 }
             }
@@ -550,29 +549,29 @@ namespace RENNOTIA.BriviRex.GFX.VOcc
                         {
                             case VolumeAxis.PosX:
                                 position = new Vector3(n, j, i);
-                                iCoord = new VoxelCoordinate(n, j, i);
+                                iCoord = new VoxelCoordinate(w - 1 - n, h - 1 - j, i);
                                 break;
                             case VolumeAxis.NegX:
                                 position = new Vector3(n, j, i);
-                                iCoord = new VoxelCoordinate(n, j, i);
+                                iCoord = new VoxelCoordinate(n, h - 1 - j, i);
                                 break;
                             case VolumeAxis.PosY:
                                 position = new Vector3(i, n, j);
-                                // For the top cast, the y coordinate is mirrored, so n = 0 maps to
-                                // the top row, h - 1.
-                                iCoord = new VoxelCoordinate(i, h - 1 - n, j);//Reversed as we trace from top to bottom
+                                // For the top cast, y and z are mirrored, so n = 0 maps to the top
+                                // row, h - 1.
+                                iCoord = new VoxelCoordinate(i, h - 1 - n, d - 1 - j);//Reversed as we trace from top to bottom
                                 break;
                             case VolumeAxis.NegY:
                                 position = new Vector3(i, n, j);
-                                iCoord = new VoxelCoordinate(i, n, j);
+                                iCoord = new VoxelCoordinate(i, n, d - 1 - j);
                                 break;
                             case VolumeAxis.PosZ:
                                 position = new Vector3(i, j, n);
-                                iCoord = new VoxelCoordinate(i, j, n);
+                                iCoord = new VoxelCoordinate(w - 1 - i, h - 1 - j, d - 1 - n);
                                 break;
                             case VolumeAxis.NegZ:
                                 position = new Vector3(i, j, n);
-                                iCoord = new VoxelCoordinate(i, j, n);
+                                iCoord = new VoxelCoordinate(w - 1 - i, h - 1 - j, n);
                                 break;
                         }
                         position = Vector3.Scale(position, orientation);

@@ -59,7 +59,8 @@ namespace RENNOTIA.GFX.Materials.Animation
 		/// </summary>
 		public virtual void UpdateValue(T1 value)
 		{
-			// Writes and applies at once; a running animation coroutine is not stopped here.
+			// Writes and applies at once, after stopping a running animation coroutine.
+			StopAllCoroutines();
 			modifier.value = value;
 			modifier.Apply();
 		}
