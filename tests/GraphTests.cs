@@ -62,20 +62,21 @@ public class GraphTests : EngineTest
     static BranchIntExpression Check(CompareStyle style, int primary, int secondary = 0) =>
         new BranchIntExpression { Style = style, Primary = primary, Secondary = secondary };
 
-    // T waits on: b0 -> A, Invert(bInv) -> B, All(x, y) -> C, Any(p, q) -> D, FirstAvailable(Invert(bF) -> E, s -> F);
-    // D leads on to G (back).
+    // T waits on: b0 -> A, Invert(Any(bInv, off)) -> B, All(x, y) -> C, Any(p, q) -> D, FirstAvailable(Invert(bF) -> E, s -> F);
+    // D and G lead to each other (back, again).
     VignetteRuntimeGraph StartStateGraph()
     {
         var t = Add<TransitionNode>("T");
         t.Children = new VignetteNode[]
         {
             Bool("b0", false, Add<TransitionNode>("A")),
-            Add<InvertCondition>("inv", Bool("bInv", true, Add<TransitionNode>("B"))),
+            Add<InvertCondition>("inv", Add<AnyCondition>("anyInv", Bool("bInv", true, Add<TransitionNode>("B")), Bool("off", false, _n["B"]))),
             Add<AllCondition>("all", Bool("x", true, Add<TransitionNode>("C")), Bool("y", false, _n["C"])),
             Add<AnyCondition>("any", Bool("p", false, Add<TransitionNode>("D", Bool("back", true, Add<TransitionNode>("G")))), Bool("q", false, _n["D"])),
             Add<FirstAvailableCondition>("fa", Add<InvertCondition>("invF", Bool("bF", true, Add<TransitionNode>("E"))),
                 Bool("s", false, Add<TransitionNode>("F"))),
         };
+        _n["G"].Children = new VignetteNode[] { Bool("again", true, _n["D"]) };
         var graph = new VignetteRuntimeGraph(t);
         graph.Start();
         return graph;
@@ -87,6 +88,7 @@ public class GraphTests : EngineTest
     [Theory]
     [InlineData("b0", "A", 3)]
     [InlineData("bInv", "B", 3)]
+    [InlineData("bInv", "B", 0)]
     [InlineData("y", "C", 0)]
     [InlineData("q", "D", 3)]
     [InlineData("s", "F", 3)]
@@ -121,8 +123,10 @@ public class GraphTests : EngineTest
         Assert.Equal((ConditionState.Success, ConditionState.Success), (State(graph, "any"), State(graph, "q")));
         Assert.Equal(Color.green, ViewColor("any", graph));
 
-        graph.Update(); // D's condition leads on to G.
+        graph.Update(); // D's condition leads on to G, and G's back to D.
         Assert.Same(_n["G"], graph.Current.Source);
+        graph.Update();
+        Assert.Same(_n["D"], graph.Current.Source);
     }
 
     [Fact]

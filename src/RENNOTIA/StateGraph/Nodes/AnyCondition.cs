@@ -23,7 +23,7 @@ namespace RENNOTIA.StateGraph.Nodes
 			public override void Init(object input)
 			{
 				base.Init(input);
-				_selectedChild = -1;
+				_selectedChild = 0;
 			}
 
 			public override void Enter(object input)

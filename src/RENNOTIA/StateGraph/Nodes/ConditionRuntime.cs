@@ -68,11 +68,8 @@ namespace RENNOTIA.StateGraph.Nodes
         {
             base.Update();
 
-            // Every child node is updated each frame, not only the condition children.
-            for(int count = Source.Children.SafeLength(), i = 0; i < count; i++)
-            {
-                _runtime[Source.Children[i].NodeID].Update();
-            }
+            // Only the condition children are updated each frame.
+            Conditions.ForEach(c => c.Update());
         }        
     }
 }

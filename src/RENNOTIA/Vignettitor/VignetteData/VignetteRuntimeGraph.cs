@@ -96,7 +96,7 @@ namespace RENNOTIA.Vignettitor.VignetteData
 		}
 
 		/// <summary>
-		/// Only the current node leads: nodes updated by another node (a condition updates all its
+		/// Only the current node leads: nodes updated by another node (a condition updates its condition
 		/// children) do not move the graph.
 		/// </summary>
 		internal void SelectChild( VignetteRuntimeNode from, int index )
