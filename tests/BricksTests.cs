@@ -117,7 +117,11 @@ public class BricksTests : EngineTest
         EngineHost.Frame();
         Assert.Same(near, pointer.ClosestBrick);
 
+        // When the closest one moves off and leaves, the next frame picks the other.
+        near.transform.position = new Vector3(9f, 0f, 0f);
         EngineHost.SendMessage(go, "OnTriggerExit", nearCollider);
+        EngineHost.Frame();
+        Assert.Same(far, pointer.ClosestBrick);
         EngineHost.SendMessage(go, "OnTriggerExit", farCollider);
         Assert.Null(pointer.ClosestBrick);
     }

@@ -128,14 +128,14 @@ public class PointerTests : EngineTest
         Assert.Equal(1, _fullClicks);
 
         // Turning past PointerSelectionThreshold (3 degrees) with the button down drags; the
-        // pressed and hovered object (the same here) each get the delta.
+        // pressed object gets the delta (once, though it is also hovered).
         pointer.SetClick(true);
         pointer.transform.rotation = Quaternion.Euler(0f, 2f, 0f);
         EngineHost.Frame();
         Assert.Equal(0, target.Drags);
         pointer.transform.rotation = Quaternion.Euler(0f, 4f, 0f);
         EngineHost.Frame();
-        Assert.Equal(2, target.Drags);
+        Assert.Equal(1, target.Drags);
         pointer.SetClick(false);
 
         // A miss unhovers and draws the line to MaxDistance.
@@ -211,8 +211,8 @@ public class PointerTests : EngineTest
         pointer.Hand = OffsetInteractionPointer.Handed.Right;
         pointer.RightElbow = elbow;
         pointer.RightShoulder = shoulder;
-        // Below the pointer's forward by PointerOffset / 180 of its up, 10 units away.
-        Vector3 aim = (Vector3.forward - Vector3.up * (12f / 180f)).normalized;
+        // PointerOffset (12) degrees below the pointer's forward, 10 units away.
+        Vector3 aim = Quaternion.Euler(12f, 0f, 0f) * Vector3.forward;
         CountingInteractable target = Interactable(elbow.position + aim * 10f, new Vector3(0.3f, 0.3f, 0.3f));
 
         EngineHost.Frame();
@@ -282,6 +282,13 @@ public class PointerTests : EngineTest
         Assert.Same(feedback.AppOn, feedback.AppSprite.sprite);
         feedback.AppButtonUp();
         Assert.Same(feedback.AppOff, feedback.AppSprite.sprite);
+
+        // After a quick tap (finger lifted right after the click up) touchDown is not given back.
+        feedback.TouchDown();
+        feedback.ClickUp();
+        feedback.TouchUp();
+        EngineHost.RunFor(0.3f);
+        Assert.Equal("touchUp", animator.triggerLog[^1]);
     }
 
     [Fact]
@@ -293,8 +300,8 @@ public class PointerTests : EngineTest
 
         var (shown, _, _, _) = Feedback();
         typeof(PointerFeedback).GetField("_showFPS", Private).SetValue(shown, true);
-        // 5 frames of 0.125 s pass the 0.5 s window: 8 fps.
-        EngineHost.RunFor(1f, 0.125f);
+        // 5 frames of 0.125 s pass the 0.5 s window: 8 fps, in the second window too.
+        EngineHost.RunFor(1.25f, 0.125f);
         Assert.True(shown.FPS.gameObject.activeSelf);
         Assert.Equal("8", shown.FPS.text);
     }

@@ -270,12 +270,10 @@ namespace RENNOTIA.BriviRex.Pointer
             {
                 if (clickDownObject != null)
                 {
-                    // Both the pressed and the hovered object get drag deltas, so one object gets
-                    // two calls per frame when they are the same.
+                    // The pressed object gets the drag deltas; the hovered one only when none is pressed.
                     clickDownObject.OnInteractDelta(this, lastHit);
                 }
-
-                if (hoveredObject != null)
+                else if (hoveredObject != null)
                 {
                     hoveredObject.OnInteractDelta(this, lastHit);
                 }

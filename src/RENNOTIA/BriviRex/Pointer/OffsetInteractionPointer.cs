@@ -63,9 +63,7 @@ namespace RENNOTIA.BriviRex.Pointer
 
 			// Calculate 12 degrees offset from center screen
 			RaycastHit raycastHitResult;
-			// The ray tilts downward by PointerOffset/180 of transform.up added to forward; with
-			// 12 that is about 0.067, roughly 3.8 degrees, not 12.
-			Ray pointerRay = new Ray(transform.position, transform.forward - (transform.up * PointerOffset / 180));
+			Ray pointerRay = new Ray(transform.position, transform.forward - transform.up * Mathf.Tan(PointerOffset * Mathf.Deg2Rad));
 			bool hasHit = Physics.Raycast(pointerRay, out raycastHitResult, MaxDistance, RaycastMask.value, QueryTriggerInteraction.Ignore);
 
 			if (hasHit)

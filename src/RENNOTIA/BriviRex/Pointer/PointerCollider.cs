@@ -40,8 +40,8 @@ namespace RENNOTIA.BriviRex.Pointer
                     _proximityBricks.Add(hitBrick);
                 }
 
-                // With a single candidate it is closest at once; with more, Update picks the
-                // nearest field each frame.
+                // With a single candidate it is closest at once; Update then picks the nearest
+                // field each frame.
                 if (_proximityBricks.Count == 1)
                 {
                     _closestBrick = hitBrick;
@@ -71,7 +71,7 @@ namespace RENNOTIA.BriviRex.Pointer
 
         private void Update()
         {
-            if (_proximityBricks.Count > 1)
+            if (_proximityBricks.Count > 0)
             {
                 // Destroyed bricks compare equal to null under Unity's rules and are dropped
                 // before fields are read.

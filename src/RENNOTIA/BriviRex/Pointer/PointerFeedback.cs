@@ -50,9 +50,7 @@ namespace RENNOTIA.BriviRex.Pointer
                 {
                     _fps = (float)_frameCount / _dt;
                     _frameCount = 0;
-                    // The remainder is carried over instead of being reset, so the measuring
-                    // windows do not drift.
-                    _dt -= 1.0f / _updateRate;
+                    _dt = 0;
                 }
                 FPS.text = ((int)_fps).ToString();
             }
@@ -134,7 +132,10 @@ namespace RENNOTIA.BriviRex.Pointer
         private IEnumerator TouchDownAfterClicked()
         {
             yield return new WaitForSeconds(0.2f);
-            TouchDown();
+            if (touch)
+            {
+                TouchDown();
+            }
         }
 
         private IEnumerator TouchUpAfterClicked()
