@@ -87,6 +87,12 @@ public class CanvasTests : EngineTest
         Assert.True(manager.IsTop(eB));
         Assert.Equal(new[] { "A top", "A not top", "B top" }, _events);
 
+        // The settled top moved under the stack is hidden under the opaque canvas now on top.
+        manager.ShowOnBottom(b);
+        AssertStates(a, b, c, In, Out, Out);
+        manager.ShowOnBottom(a);
+        AssertStates(a, b, c, Out, In, Out);
+
         // A transparent top keeps the canvas under it drawn.
         manager.ShowOnTop(c);
         EngineHost.RunFor(0.6f);
@@ -128,6 +134,7 @@ public class CanvasTests : EngineTest
         EngineHost.RunFor(0.6f);
         AssertStates(a, b, c, In, Out, In);
         Assert.Same(eC, manager.Top);
+        Assert.Equal("C top", _events.Last());
     }
 
     [Fact]
@@ -188,6 +195,7 @@ public class CanvasTests : EngineTest
 
         // Every child scales out and back in to its original scale times the curve's end value.
         Transform small = new GameObject("Small").transform, big = new GameObject("Big").transform;
+        small.localScale = Vector3.one * 0.5f;
         var children = go.AddComponent<ScaleChildrenTransition>();
         children.scaleTransform = new[] { small, big };
         children.scaleCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 2f));
@@ -199,7 +207,7 @@ public class CanvasTests : EngineTest
         children.TransitionIn(t => completed++);
         EngineHost.RunFor(0.55f);
         Assert.Equal(3, completed);
-        Assert.Equal(new[] { 2f, 2f }, new[] { small.localScale.x, big.localScale.x });
+        Assert.Equal(new[] { 1f, 2f }, new[] { small.localScale.x, big.localScale.x });
 
         // The animator transition sets its trigger and completes after the state length plus 0.1 s.
         var animator = go.AddComponent<Animator>();

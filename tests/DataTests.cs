@@ -89,7 +89,9 @@ public class DataTests : EngineTest, IDisposable
         Assert.Equal(new[] { Lamp, Statue }, index.GetAssetsOfType(AssetCategories.Model).ConvertAll(e => e.Guid));
         Assert.Empty(index.GetAssetsOfType(AssetCategories.Vignette));
 
-        Assert.Equal(new[] { Lamp, Statue }, index.GetAssetPathsInPath(_root + "/Assets/Art", Model));
+        Assert.Equal(index.GetAssetsOfType(Model).ConvertAll(e => e.AssetPath), index.GetAssetPathsInPath(_root + "/Assets/Art", Model));
+        Directory.CreateDirectory(_root + "/Assets/Ar");
+        Assert.Empty(index.GetAssetPathsInPath(_root + "/Assets/Ar", Model));
         Assert.Empty(index.GetAssetPathsInPath(_root + "/Assets/Art", Audio));
         Assert.Empty(index.GetAssetPathsInPath(_root + "/Assets/Missing", Model));
         Assert.Contains(EngineHost.Logs, l => l.Key == LogType.Warning && l.Value.Contains("Path needs to be a folder"));

@@ -199,7 +199,7 @@ public class PlayspaceTests : EngineTest
         AssertFinalized(new Vector3(5, 0, 17.5f), new Vector3(40, 10, 32.5f), 2, 4);
         _ui.DepthPreviewOff();
         Assert.All(Markers, m => Assert.False(m.activeSelf));
-        Assert.Equal("show hud", _canvases.Calls.Last());
+        Assert.Equal(new[] { "show hud", "show hotbar" }, _canvases.Calls.TakeLast(2));
     }
 
     [Fact]

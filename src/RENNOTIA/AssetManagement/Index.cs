@@ -266,11 +266,9 @@ namespace RENNOTIA.AssetManagement
 
 			for (int i = 0; i < entries.Count; i++)
 			{
-				// A plain substring match: "Foo" also matches "Assets/FooBar/x". The result holds
-				// Guids, not asset paths.
-				if (entries[i].AssetPath.Contains(path))
+				if (entries[i].AssetPath.StartsWith(path + "/"))
 				{
-					assetPathsInPath.Add(entries[i].Guid);
+					assetPathsInPath.Add(entries[i].AssetPath);
 				}
 			}
 			

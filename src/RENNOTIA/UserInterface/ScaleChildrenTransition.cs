@@ -15,7 +15,7 @@ namespace RENNOTIA.UserInterface
 
         private Coroutine _animRoutine = null;
 
-        Vector3 _originalScale = Vector3.one;
+        Vector3[] _originalScale;
 
         public float animationDuration = 1.0f;
 
@@ -25,10 +25,9 @@ namespace RENNOTIA.UserInterface
                 _isCached = true;
      
                 if (scaleTransform != null) {
+                    _originalScale = new Vector3[scaleTransform.Length];
                     for (int i = 0; i < scaleTransform.Length; i++) {
-                        // Only the last transform's scale is kept, and every transform is scaled
-                        // from it.
-                        _originalScale = scaleTransform[i].localScale;
+                        _originalScale[i] = scaleTransform[i].localScale;
                     }
                 }
             }
@@ -122,7 +121,7 @@ namespace RENNOTIA.UserInterface
                 // reads both curves at 1.
                 float scaleInterp = UtilsMath.EvaluateCurve(1.0f - interp, scaleCurve);
                 for (int i = 0; i < scaleTransform.Length; i++) {
-                    scaleTransform[i].localScale = _originalScale * scaleInterp;
+                    scaleTransform[i].localScale = _originalScale[i] * scaleInterp;
                 }
             }
 

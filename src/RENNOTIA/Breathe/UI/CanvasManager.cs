@@ -270,7 +270,7 @@ namespace RENNOTIA.Breathe.UI
                         newFocus.StartBeingTop();
                     // oldFocus is non-null here because mCanvas was in the stack, so the stack was
                     // not empty.
-                    oldFocus.StopBeingTop();
+                    if (newFocus != oldFocus) oldFocus.StopBeingTop();
                     break;
 
                 case ManagedCanvasVisibility.InToOut:
@@ -279,7 +279,7 @@ namespace RENNOTIA.Breathe.UI
 
                     if (newFocus && newFocus != oldFocus)
                         newFocus.StartBeingTop();
-                    oldFocus.StopBeingTop();
+                    if (newFocus != oldFocus) oldFocus.StopBeingTop();
                     break;
 
                 case ManagedCanvasVisibility.Out:
@@ -393,14 +393,11 @@ namespace RENNOTIA.Breathe.UI
                 {
                     case ManagedCanvasVisibility.Unknown:
                     case ManagedCanvasVisibility.Out:
-                        // Out and InToOut are not set as the occluder here, even when they have
-                        // just snapped in; only a canvas already In at this point can cover the
-                        // ones below.
-                        if (!occludedByTopCanvas) canvas.SnapIn();
+                        if (!occludedByTopCanvas) { canvas.SnapIn(); occludedByTopCanvas = !canvas.Transparent; }
                         break;
 
                     case ManagedCanvasVisibility.InToOut:
-                        if (!occludedByTopCanvas) canvas.SnapIn();
+                        if (!occludedByTopCanvas) { canvas.SnapIn(); occludedByTopCanvas = !canvas.Transparent; }
                         break;
 
                     case ManagedCanvasVisibility.OutToIn:

@@ -571,7 +571,7 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
 				if (on)
 				{
 					canvas.ShowOnTop(a);
-					break;
+					continue;
 				}
 				canvas.Dismiss(a);
 			}
