@@ -266,7 +266,7 @@ namespace RENNOTIA.AssetManagement
 
 			for (int i = 0; i < entries.Count; i++)
 			{
-				if (entries[i].AssetPath.StartsWith(path + "/"))
+				if (entries[i].AssetPath.Contains(path + "/"))
 				{
 					assetPathsInPath.Add(entries[i].AssetPath);
 				}
