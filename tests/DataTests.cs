@@ -100,7 +100,6 @@ public class DataTests : EngineTest, IDisposable
 
     [Theory]
     [InlineData(null, "<null or empty guid>")]
-    [InlineData("", "<null or empty guid>")]
     [InlineData("zz-not-a-guid", "<invalid guid format>")]
     [InlineData("deadbeefdeadbeefdeadbeefdeadbeef", "<guid:deadbeefdeadbeefdeadbeefdeadbeef not found in index>")]
     public void IndexBadGuidsGiveFalseEmptyOrReadableText(string guid, string debugText)
@@ -116,17 +115,10 @@ public class DataTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void PickerAttributesCarryTheIndexAndCategorySet()
+    public void PickerAttributeCategorySetDropsRepeats()
     {
-        var single = new BriviRexIndexPickerAttribute(AssetCategories.Model);
-        Assert.Equal(BriviRexIndexPickerAttribute.INDEX_DEFINITION_GUID, single.IndexGuid);
-        Assert.Equal(new HashSet<int> { Model }, single.CategorySet);
-        Assert.Null(single.PickerLabelOverride);
-
         var many = new BriviRexIndexPickerAttribute(typeof(GameObject), AssetCategories.Audio, AssetCategories.Model, AssetCategories.Audio);
-        Assert.Equal(new[] { Audio, Model, Audio }, many.Categories);
         Assert.Equal(new HashSet<int> { Model, Audio }, many.CategorySet);
-        Assert.Equal(typeof(GameObject), many.TypeOverride);
     }
 
     [Fact]

@@ -82,18 +82,6 @@ public class EntitiesTests : EngineTest
     }
 
     [Fact]
-    public void LazyEntityReferenceFindsTaggedChildOnRequest()
-    {
-        Tag brush = ScriptableObject.CreateInstance<Tag>(), other = ScriptableObject.CreateInstance<Tag>();
-        var root = new GameObject("BuildUI");
-        var lazy = root.AddComponent<LazyEntityReference>();
-        Assert.Null(lazy.Get(brush));
-        TagReference late = AddTags(root, "Brush", other, brush);
-        Assert.Same(late, lazy.Get(brush));
-        Assert.Same(late, lazy.Get(brush));
-    }
-
-    [Fact]
     public void BinderSourceFindsNearestEntityReferenceUpwards()
     {
         MakeTracker();

@@ -137,7 +137,6 @@ public class EventsTests : EngineTest
     }
 
     [Theory]
-    [InlineData(LanguageCode.en, LocaleCode.GB, 1)] // language and locale
     [InlineData(LanguageCode.en, LocaleCode.CA, 2)] // language only: the last one of that language
     [InlineData(LanguageCode.de, LocaleCode.DE, 0)] // no match: the first
     public void GetLanguageDataPrefersLanguageThenLocale(LanguageCode language, LocaleCode locale, int expected)

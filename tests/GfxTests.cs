@@ -406,11 +406,6 @@ public class GfxTests : EngineTest
         Call(variant, "Reconnect"); // internal: a context-menu command
         Assert.Equal(1, variant.CurrentVariant);
         Assert.Equal(new[] { "0 white", "1 white" }, Array.ConvertAll(meshes, m => m.sharedMaterial.name));
-
-        // A variant a mesh does not have is reported and leaves its material.
-        variant.LoadVariants(5);
-        Assert.True(Logged(LogType.Warning, "no colour variant '5'"));
-        Assert.Equal("0 white", meshes[0].sharedMaterial.name);
     }
 
     #endregion

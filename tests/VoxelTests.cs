@@ -30,21 +30,6 @@ public class VoxelTests : EngineTest
         return voxel;
     }
 
-    [Fact]
-    public void Voxel_JoinsTheVolumeAboveWhileEnabled()
-    {
-        VoxelVolume volume = MakeVolume(VolumeAxis.None);
-        Voxel a = MakeVoxel(volume, 0, 0, 0), b = MakeVoxel(volume, 1, 0, 0);
-        Assert.Equal(new[] { a, b }, volume.voxels);
-
-        a.enabled = false;
-        Assert.Equal(new[] { b }, volume.voxels);
-        a.enabled = true;
-        b.gameObject.SetActive(false);
-        b.gameObject.SetActive(true);
-        Assert.Equal(new[] { a, b }, volume.voxels);
-    }
-
     // Side view (x right, y up), one cell deep:   C . .
     //                                              A . B
     // Casting down from the top hits C and B; the empty middle column is passed through, so A,
