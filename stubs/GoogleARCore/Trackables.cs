@@ -6,8 +6,7 @@ namespace GoogleARCore
     public enum TrackingState
     {
         Tracking = 0,
-        Paused = 1,
-        Stopped = 2
+        Paused = 1
     }
 
     public abstract class Trackable

@@ -14,8 +14,6 @@ public class AstarPath : MonoBehaviour
     public int scanCount;
     public Bounds lastScanBounds;
 
-    public AstarData data => astarData;
-
     private void Awake()
     {
         active = this;

@@ -46,22 +46,6 @@ namespace UnityEngine
 
         public int length { get { return _keys.Count; } }
 
-        public Keyframe this[int index] { get { return _keys[index]; } }
-
-        // Adds a key (keys stay sorted by time); -1 when a key at that time exists already.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < _keys.Count && _keys[i].time < key.time)
-                i++;
-            if (i < _keys.Count && _keys[i].time == key.time)
-                return -1;
-            _keys.Insert(i, key);
-            return i;
-        }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
         public float Evaluate(float time)
         {
             int count = _keys.Count;
@@ -99,17 +83,6 @@ namespace UnityEngine
         {
             float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        // Flat tangents at both ends: eases in and out.
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
     }
 }

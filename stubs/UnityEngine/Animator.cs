@@ -40,11 +40,9 @@ namespace UnityEngine
         public bool IsTriggerSet(string name) => _pendingTriggers.Contains(name);
 
         public void SetBool(string name, bool value) => _parameters[name] = value;
-        public void SetFloat(string name, float value) => _parameters[name] = value;
         public void SetInteger(string name, int value) => _parameters[name] = value;
 
         public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public int GetInteger(string name) => _parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 
         public void Play(int stateNameHash) => _playedStates.Add(stateNameHash);

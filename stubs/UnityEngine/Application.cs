@@ -1,16 +1,11 @@
-// Stand-in for UnityEngine's Application and RuntimePlatform (not the real engine): the game is always playing, on Android unless the host picks another platform.
+// Stand-in for UnityEngine's Application and RuntimePlatform (not the real engine): the game is always playing, on Android.
 namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public sealed class Application

@@ -54,8 +54,6 @@ namespace UnityEngine
             set { _aspect = value; }
         }
 
-        public void ResetAspect() => _aspect = null;
-
         public void CopyFrom(Camera other)
         {
             fieldOfView = other.fieldOfView;
@@ -77,8 +75,6 @@ namespace UnityEngine
             replacementShader = shader;
             this.replacementTag = replacementTag;
         }
-
-        public void ResetReplacementShader() => SetReplacementShader(null, null);
 
         // Sends OnPreRender; the image is only the clear (SolidColor or Skybox: the background colour),
         // passed through the OnRenderImage effects into the target if there are any, else cleared into

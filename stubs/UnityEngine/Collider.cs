@@ -92,11 +92,6 @@ namespace UnityEngine
             _collider = other;
         }
 
-        public Collider collider
-        {
-            get { return _collider; }
-        }
-
         public Rigidbody rigidbody
         {
             get { return _collider == null ? null : _collider.attachedRigidbody; }

@@ -67,13 +67,6 @@ namespace UnityEngine
             Application.s_platform = Application.DefaultPlatform;
         }
 
-        // The platform Application.platform reports (Android unless the host says otherwise; Reset sets it back).
-        public static RuntimePlatform Platform
-        {
-            get { return Application.s_platform; }
-            set { Application.s_platform = value; }
-        }
-
         // One frame: clock, pending Start, Update, due Invokes, scene loading, coroutines, LateUpdate,
         // end-of-frame coroutines, the destroy queue, then the per-frame input flags are cleared.
         public static void Frame(float deltaTime = 1f / 60f)

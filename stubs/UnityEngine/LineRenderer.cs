@@ -5,19 +5,11 @@ namespace UnityEngine
     {
         private Vector3[] _positions = new Vector3[0];
 
-        public int positionCount
-        {
-            get { return _positions.Length; }
-            set { System.Array.Resize(ref _positions, value); }
-        }
-
         // Takes as many points as the array holds, as SetPositions callers in the game expect.
         public void SetPositions(Vector3[] positions)
         {
             _positions = (Vector3[])positions.Clone();
         }
-
-        public void SetPosition(int index, Vector3 position) => _positions[index] = position;
 
         public Vector3 GetPosition(int index) => _positions[index];
     }

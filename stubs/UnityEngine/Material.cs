@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private const string MainColor = "_Color";
-        private const string MainTex = "_MainTex";
 
         private readonly PropertyStore _properties = new PropertyStore();
         private readonly HashSet<string> _keywords = new HashSet<string>();
@@ -30,12 +29,6 @@ namespace UnityEngine
         {
             get { return GetColor(MainColor); }
             set { SetColor(MainColor, value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture(MainTex); }
-            set { SetTexture(MainTex, value); }
         }
 
         public void CopyPropertiesFromMaterial(Material source)
@@ -66,14 +59,11 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-        public void SetMatrix(string name, Matrix4x4 matrix) => SetMatrix(Shader.PropertyToID(name), matrix);
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
 
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
         public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-        public Matrix4x4 GetMatrix(string name) => GetMatrix(Shader.PropertyToID(name));
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
     }
 }

@@ -24,8 +24,5 @@ namespace UnityEngine
 
         public float GetFloat(int nameID) => _properties.Get<float>(nameID);
         public Color GetColor(int nameID) => _properties.Get<Color>(nameID);
-        public Vector4 GetVector(int nameID) => _properties.Get<Vector4>(nameID);
-        public Matrix4x4 GetMatrix(int nameID) => _properties.Get<Matrix4x4>(nameID);
-        public Texture GetTexture(int nameID) => _properties.Get<Texture>(nameID);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Matrix4x4 (not the real engine): 4x4 matrix (mRowColumn fields, column vectors), TRS, products, inverse.
+// Stand-in for UnityEngine's Matrix4x4 (not the real engine): 4x4 matrix (mRowColumn fields, column vectors), TRS, products.
 using System;
 using System.Globalization;
 
@@ -23,7 +23,6 @@ namespace UnityEngine
         public float this[int row, int column]
         {
             get { return this[row + column * 4]; }
-            set { this[row + column * 4] = value; }
         }
 
         // Column-major index: row + column * 4.
@@ -40,20 +39,7 @@ namespace UnityEngine
                     default: throw new IndexOutOfRangeException("Invalid matrix index!");
                 }
             }
-            set
-            {
-                switch (index)
-                {
-                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
         }
-
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
         public static Matrix4x4 identity
         {
@@ -61,26 +47,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-        public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int row = 0; row < 4; row++)
-                for (int col = 0; col < 4; col++)
-                    r[row, col] = lhs[row, 0] * rhs[0, col] + lhs[row, 1] * rhs[1, col] + lhs[row, 2] * rhs[2, col] + lhs[row, 3] * rhs[3, col];
-            return r;
-        }
 
         public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
         {
@@ -108,28 +74,6 @@ namespace UnityEngine
                 m20 * point.x + m21 * point.y + m22 * point.z + m23);
         }
 
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            return new Vector3(
-                m00 * vector.x + m01 * vector.y + m02 * vector.z,
-                m10 * vector.x + m11 * vector.y + m12 * vector.z,
-                m20 * vector.x + m21 * vector.y + m22 * vector.z);
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z;
-            return m;
-        }
-
         public static Matrix4x4 Rotate(Quaternion q)
         {
             Vector3 c0 = q * Vector3.right, c1 = q * Vector3.up, c2 = q * Vector3.forward;
@@ -146,86 +90,6 @@ namespace UnityEngine
             m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
             return m;
         }
-
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 c0 = new Vector3(m00, m10, m20).normalized;
-                Vector3 c1 = new Vector3(m01, m11, m21).normalized;
-                Vector3 c2 = new Vector3(m02, m12, m22).normalized;
-                return Quaternion.FromBasis(c0, c1, c2);
-            }
-        }
-
-        public Vector3 lossyScale
-        {
-            get { return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude); }
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                    for (int col = 0; col < 4; col++)
-                        r[row, col] = this[col, row];
-                return r;
-            }
-        }
-
-        public float determinant
-        {
-            get
-            {
-                float det = 0f;
-                for (int col = 0; col < 4; col++)
-                    det += this[0, col] * Cofactor(0, col);
-                return det;
-            }
-        }
-
-        // The inverse; a singular matrix gives the zero matrix, as in the engine.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                float det = determinant;
-                if (det == 0f)
-                    return zero;
-                Matrix4x4 r = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                    for (int col = 0; col < 4; col++)
-                        r[col, row] = Cofactor(row, col) / det;
-                return r;
-            }
-        }
-
-        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-        private float Cofactor(int row, int col)
-        {
-            int[] rows = new int[3];
-            int[] cols = new int[3];
-            for (int i = 0, r = 0, c = 0; i < 4; i++)
-            {
-                if (i != row) rows[r++] = i;
-                if (i != col) cols[c++] = i;
-            }
-            float minor =
-                this[rows[0], cols[0]] * (this[rows[1], cols[1]] * this[rows[2], cols[2]] - this[rows[1], cols[2]] * this[rows[2], cols[1]])
-                - this[rows[0], cols[1]] * (this[rows[1], cols[0]] * this[rows[2], cols[2]] - this[rows[1], cols[2]] * this[rows[2], cols[0]])
-                + this[rows[0], cols[2]] * (this[rows[1], cols[0]] * this[rows[2], cols[1]] - this[rows[1], cols[1]] * this[rows[2], cols[0]]);
-            return ((row + col) & 1) == 0 ? minor : -minor;
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1) && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
 
         public bool Equals(Matrix4x4 other)
         {

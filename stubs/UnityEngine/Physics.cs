@@ -7,8 +7,7 @@ namespace UnityEngine
     public enum QueryTriggerInteraction
     {
         UseGlobal = 0,
-        Ignore = 1,
-        Collide = 2
+        Ignore = 1
     }
 
     public struct LayerMask
@@ -84,11 +83,6 @@ namespace UnityEngine
                 Rigidbody body = _collider.attachedRigidbody;
                 return body != null ? body.transform : _collider.transform;
             }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return _collider == null ? null : _collider.attachedRigidbody; }
         }
     }
 

@@ -12,19 +12,6 @@ namespace UnityEngine
             _distance = -Vector3.Dot(_normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            _normal = Vector3.Normalize(inNormal);
-            _distance = d;
-        }
-
-        public Vector3 normal { get { return _normal; } set { _normal = value; } }
-        public float distance { get { return _distance; } set { _distance = value; } }
-
-        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(_normal, point) + _distance; }
-        public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
-        public Vector3 ClosestPointOnPlane(Vector3 point) { return point - _normal * GetDistanceToPoint(point); }
-
         // enter is the distance along the ray to the plane; false when parallel or when the plane is behind the ray
         // (then enter is the negative distance, or 0 when parallel).
         public bool Raycast(Ray ray, out float enter)

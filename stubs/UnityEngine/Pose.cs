@@ -15,12 +15,6 @@ namespace UnityEngine
             this.rotation = rotation;
         }
 
-        public static Pose identity { get { return new Pose(Vector3.zero, Quaternion.identity); } }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
         public override string ToString() { return "(" + position + ", " + rotation + ")"; }
     }
 }

@@ -20,28 +20,10 @@ namespace UnityEngine
             _height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
         public float x { get { return _x; } set { _x = value; } }
         public float y { get { return _y; } set { _y = value; } }
         public float width { get { return _width; } set { _width = value; } }
         public float height { get { return _height; } set { _height = value; } }
-
-        public Vector2 position { get { return new Vector2(_x, _y); } set { _x = value.x; _y = value.y; } }
-        public Vector2 size { get { return new Vector2(_width, _height); } set { _width = value.x; _height = value.y; } }
-        public Vector2 center { get { return new Vector2(_x + _width / 2f, _y + _height / 2f); } }
-
-        public float xMin { get { return _x; } }
-        public float yMin { get { return _y; } }
-        public float xMax { get { return _x + _width; } }
-        public float yMax { get { return _y + _height; } }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
 
         public static bool operator ==(Rect lhs, Rect rhs) { return lhs._x == rhs._x && lhs._y == rhs._y && lhs._width == rhs._width && lhs._height == rhs._height; }
         public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
@@ -74,9 +56,6 @@ namespace UnityEngine
             this.top = top;
             this.bottom = bottom;
         }
-
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
 
         public override string ToString()
         {

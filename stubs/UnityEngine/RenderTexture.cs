@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
-        private bool _created;
-
         // The target ReadPixels and GL.Clear use; null is the screen.
         public static RenderTexture active { get; set; }
 
@@ -36,19 +34,6 @@ namespace UnityEngine
         {
             Fill(color);
             lastClearColor = color;
-        }
-
-        public bool Create() => _created = true;
-
-        public bool IsCreated() => _created;
-
-        // Frees the pixels; the texture is created again on next use.
-        public void Release()
-        {
-            _created = false;
-            int w = width, h = height;
-            Resize(0, 0);
-            Resize(w, h);
         }
     }
 }

@@ -44,18 +44,6 @@ namespace UnityEngine
             set { _sharedMaterials = value != null ? (Material[])value.Clone() : new Material[0]; }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                var result = new Material[_sharedMaterials.Length];
-                for (int i = 0; i < result.Length; i++)
-                    result[i] = OwnCopy(i);
-                return result;
-            }
-            set { sharedMaterials = value; }
-        }
-
         // World-space bounds: the value set here, else the world box around the mesh of a
         // MeshFilter beside a MeshRenderer, else an empty box at the transform's position.
         public Bounds bounds
@@ -75,8 +63,6 @@ namespace UnityEngine
                 _hasBounds = true;
             }
         }
-
-        public void ResetBounds() => _hasBounds = false;
 
         // Stores a copy; null clears the overrides.
         public void SetPropertyBlock(MaterialPropertyBlock properties) => _propertyBlock.CopyFrom(properties);

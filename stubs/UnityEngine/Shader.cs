@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
-        public int maximumLOD { get; set; } = int.MaxValue;
-
         private Shader(string shaderName)
         {
             name = shaderName;
@@ -44,19 +42,12 @@ namespace UnityEngine
 
         public static void EnableKeyword(string keyword) => _globalKeywords.Add(keyword);
         public static void DisableKeyword(string keyword) => _globalKeywords.Remove(keyword);
-        public static bool IsKeywordEnabled(string keyword) => _globalKeywords.Contains(keyword);
 
         public static void SetGlobalFloat(int nameID, float value) => _globals.Set(nameID, value);
         public static void SetGlobalColor(int nameID, Color value) => _globals.Set(nameID, value);
         public static void SetGlobalVector(int nameID, Vector4 value) => _globals.Set(nameID, value);
         public static void SetGlobalMatrix(int nameID, Matrix4x4 value) => _globals.Set(nameID, value);
         public static void SetGlobalTexture(int nameID, Texture value) => _globals.Set(nameID, value);
-
-        public static float GetGlobalFloat(int nameID) => _globals.Get<float>(nameID);
-        public static Color GetGlobalColor(int nameID) => _globals.Get<Color>(nameID);
-        public static Vector4 GetGlobalVector(int nameID) => _globals.Get<Vector4>(nameID);
-        public static Matrix4x4 GetGlobalMatrix(int nameID) => _globals.Get<Matrix4x4>(nameID);
-        public static Texture GetGlobalTexture(int nameID) => _globals.Get<Texture>(nameID);
 
         internal static void ResetGlobals()
         {

@@ -30,8 +30,6 @@ namespace UnityEngine
             return width == 0 || height == 0 ? default(Color) : Pixels[y * width + x];
         }
 
-        public void SetPixels(Color[] colors) => SetPixels(0, 0, width, height, colors);
-
         // The block is blockWidth x blockHeight, row by row from the bottom; it must lie inside the texture.
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -41,8 +39,6 @@ namespace UnityEngine
             for (int row = 0; row < blockHeight; row++)
                 System.Array.Copy(colors, row * blockWidth, pixels, (y + row) * width + x, blockWidth);
         }
-
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
 
         // Copies the source rectangle of the active RenderTexture (the screen, all black, when none is
         // active) to (destX, destY); parts outside either picture are skipped.

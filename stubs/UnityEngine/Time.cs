@@ -6,7 +6,6 @@ namespace UnityEngine
         internal static double s_time;
         internal static float s_deltaTime;
         internal static int s_frameCount;
-        private static float s_fixedDeltaTime = 0.02f;
 
         public static float time
         {
@@ -16,12 +15,6 @@ namespace UnityEngine
         public static float deltaTime
         {
             get { return s_deltaTime; }
-        }
-
-        public static float fixedDeltaTime
-        {
-            get { return s_fixedDeltaTime; }
-            set { s_fixedDeltaTime = value; }
         }
 
         internal static void Advance(float deltaTime)
@@ -36,7 +29,6 @@ namespace UnityEngine
             s_time = 0;
             s_deltaTime = 0f;
             s_frameCount = 0;
-            s_fixedDeltaTime = 0.02f;
         }
     }
 }

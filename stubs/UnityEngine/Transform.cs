@@ -104,12 +104,6 @@ namespace UnityEngine
             return _parent == null ? v : _parent.TransformVector(v);
         }
 
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            Vector3 v = _parent == null ? vector : _parent.InverseTransformVector(vector);
-            return Divide(Inverse(_localRotation) * v, _localScale);
-        }
-
         #endregion
 
         #region Hierarchy

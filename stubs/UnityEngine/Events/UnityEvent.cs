@@ -25,8 +25,6 @@ namespace UnityEngine.Events
         protected void RemoveCall(Delegate call) { _listeners.RemoveAll(d => d.Equals(call)); }
 
         protected Delegate[] Calls() { return _listeners.ToArray(); }
-
-        public void RemoveAllListeners() { _listeners.Clear(); }
     }
 
     [Serializable]
@@ -58,9 +56,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-
         public void Invoke(T0 arg0, T1 arg1)
         {
             foreach (Delegate d in Calls())
