@@ -15,8 +15,6 @@ namespace RENNOTIA.Core
             _name = name;
         }
 
-        public string Name => _name;
-
         public void Warning(string format, params object[] args)
         {
             Debug.LogWarning(Format(format, args));

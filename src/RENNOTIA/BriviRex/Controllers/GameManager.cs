@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 using RENNOTIA.Frostbound.Core;
@@ -15,13 +14,11 @@ namespace RENNOTIA.BriviRex.Controllers
         public enum GameMode { PLAY_MODE, CUSTOMIZER_MODE, CUSTOMIZER_MODE_HEAD }
 
         /// <summary>
-        /// Holds the current mode; ChangeState raises StateChanged(old, new) only on a real change.
+        /// Holds the current mode.
         /// </summary>
         public class GameModeStateMachine
         {
             public GameMode State { get; private set; }
-
-            public event Action<GameMode, GameMode> StateChanged;
 
             public GameModeStateMachine(GameMode initial)
             {
@@ -30,16 +27,7 @@ namespace RENNOTIA.BriviRex.Controllers
 
             public void ChangeState(GameMode state)
             {
-                if (state == State)
-                {
-                    return;
-                }
-                GameMode old = State;
                 State = state;
-                if (StateChanged != null)
-                {
-                    StateChanged(old, state);
-                }
             }
         }
 

@@ -13,12 +13,6 @@ namespace RENNOTIA.BriviRex.Prototype
 
         public readonly List<string> Calls = new List<string>();
 
-        public Transform CurrentSculptureRoot
-        {
-            get { return _currentSculptureRoot; }
-            set { _currentSculptureRoot = value; }
-        }
-
         private void Awake()
         {
             Instance = this;

@@ -17,9 +17,9 @@ namespace RENNOTIA.GFX.Cameras
 		private Color _backgroundColor = Color.black;
 		private readonly DepthTextureMode _depthTextureMode;
 
-		public int cullingMask { get { return _cullingMask; } set { _cullingMask = camera.cullingMask = value; } }
-		public CameraClearFlags clearFlags { get { return _clearFlags; } set { _clearFlags = camera.clearFlags = value; } }
-		public Color backgroundColor { get { return _backgroundColor; } set { _backgroundColor = camera.backgroundColor = value; } }
+		public int cullingMask { set { _cullingMask = camera.cullingMask = value; } }
+		public CameraClearFlags clearFlags { set { _clearFlags = camera.clearFlags = value; } }
+		public Color backgroundColor { set { _backgroundColor = camera.backgroundColor = value; } }
 
 		private OffscreenBufferCamera(Camera camera, RenderTexture buffer, DepthTextureMode depthTextureMode)
 		{

@@ -5,7 +5,7 @@ namespace RENNOTIA.Vignettitor.Runtime
 {
 	/// <summary>
 	/// Thrown when a node cannot run as built (e.g. a wrong number of children); carries the node
-	/// and the runtime graph for the error report.
+	/// for the error report.
 	/// </summary>
 	public class VignetteNodeException : Exception
 	{
@@ -13,11 +13,8 @@ namespace RENNOTIA.Vignettitor.Runtime
 			: base( node == null ? message : string.Format( "{0} (ID:{1}): {2}", node.GetType().Name, node.NodeID, message ) )
 		{
 			Node = node;
-			RuntimeGraph = runtimeGraph;
 		}
 
 		public VignetteNode Node { get; private set; }
-
-		public VignetteRuntimeGraph RuntimeGraph { get; private set; }
 	}
 }

@@ -60,7 +60,6 @@ namespace RENNOTIA.BriviRex.Prototype.Pointer
         public GameObject Pointer
         {
             get { return _pointer != null ? _pointer : gameObject; }
-            set { _pointer = value; }
         }
 
         public bool IsActive
@@ -86,19 +85,9 @@ namespace RENNOTIA.BriviRex.Prototype.Pointer
             get { return _touchVec; }
         }
 
-        public PointerInteractable HoveredObject
-        {
-            get { return _hovered; }
-        }
-
         public PointerInteractable PressedObject
         {
             get { return _pressed; }
-        }
-
-        public PointerInteractable SelectedObject
-        {
-            get { return _selected; }
         }
 
         private PointerInteractable Target

@@ -15,8 +15,6 @@ namespace RENNOTIA.FoxHole.Prototype.PlayControl
         private Vector3 _offset;
         private PointerInteractable _interactable;
 
-        public bool IsAttached { get { return _holder != null; } }
-
         private void OnEnable()
         {
             _interactable = GetComponent<PointerInteractable>();
