@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace RENNOTIA.Daydream
 {
-    public class CameraFader : MonoBehaviour
-    {
-    }
+	public class CameraFader : MonoBehaviour
+	{
+	}
 }

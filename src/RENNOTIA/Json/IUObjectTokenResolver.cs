@@ -11,11 +11,11 @@ namespace RENNOTIA.Json
 		/// <summary>
 		/// The token of obj, or null when it has none.
 		/// </summary>
-		string ObjectToToken( UnityEngine.Object obj );
+		string ObjectToToken(UnityEngine.Object obj);
 
 		/// <summary>
 		/// The object of the token if it is a type, else null.
 		/// </summary>
-		UnityEngine.Object TokenToObject( string token, Type type );
+		UnityEngine.Object TokenToObject(string token, Type type);
 	}
 }

@@ -22,7 +22,7 @@ namespace RENNOTIA.Json
 			get
 			{
 				IJsonConfig config;
-				return Services.TryLocate( out config ) && config.Resolver != null && config.ResolveTypes != null ? config : null;
+				return Services.TryLocate(out config) && config.Resolver != null && config.ResolveTypes != null ? config : null;
 			}
 		}
 

@@ -3,11 +3,11 @@ using RENNOTIA.Entities;
 
 namespace RENNOTIA.BriviRex.UI
 {
-    /// <summary>
-    /// Build-mode panel on the book; its buttons are found by Tag through its LazyEntityReference.
-    /// </summary>
-    [RequireComponent(typeof(LazyEntityReference))]
-    public class BuildUI : MonoBehaviour
-    {
-    }
+	/// <summary>
+	/// Build-mode panel on the book; its buttons are found by Tag through its LazyEntityReference.
+	/// </summary>
+	[RequireComponent(typeof(LazyEntityReference))]
+	public class BuildUI : MonoBehaviour
+	{
+	}
 }

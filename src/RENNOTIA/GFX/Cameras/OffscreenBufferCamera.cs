@@ -12,20 +12,20 @@ namespace RENNOTIA.GFX.Cameras
 		public RenderTexture Buffer { get; private set; }
 
 		// Kept here as well, because Render copies the source camera over these.
-		private int _cullingMask = -1;
-		private CameraClearFlags _clearFlags = CameraClearFlags.SolidColor;
-		private Color _backgroundColor = Color.black;
-		private readonly DepthTextureMode _depthTextureMode;
+		private int keptCullingMask = -1;
+		private CameraClearFlags keptClearFlags = CameraClearFlags.SolidColor;
+		private Color keptBackgroundColor = Color.black;
+		private readonly DepthTextureMode depthTextureMode;
 
-		public int cullingMask { set { _cullingMask = camera.cullingMask = value; } }
-		public CameraClearFlags clearFlags { set { _clearFlags = camera.clearFlags = value; } }
-		public Color backgroundColor { set { _backgroundColor = camera.backgroundColor = value; } }
+		public int cullingMask { set { keptCullingMask = camera.cullingMask = value; } }
+		public CameraClearFlags clearFlags { set { keptClearFlags = camera.clearFlags = value; } }
+		public Color backgroundColor { set { keptBackgroundColor = camera.backgroundColor = value; } }
 
 		private OffscreenBufferCamera(Camera camera, RenderTexture buffer, DepthTextureMode depthTextureMode)
 		{
 			this.camera = camera;
 			Buffer = buffer;
-			_depthTextureMode = depthTextureMode;
+			this.depthTextureMode = depthTextureMode;
 			Restore();
 		}
 
@@ -53,10 +53,10 @@ namespace RENNOTIA.GFX.Cameras
 
 		private void Restore()
 		{
-			camera.cullingMask = _cullingMask;
-			camera.clearFlags = _clearFlags;
-			camera.backgroundColor = _backgroundColor;
-			camera.depthTextureMode = _depthTextureMode;
+			camera.cullingMask = keptCullingMask;
+			camera.clearFlags = keptClearFlags;
+			camera.backgroundColor = keptBackgroundColor;
+			camera.depthTextureMode = depthTextureMode;
 			camera.targetTexture = Buffer;
 		}
 	}
