@@ -11,11 +11,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes)
         {
             _bytes = bytes;
@@ -28,11 +23,6 @@ namespace UnityEngine
                 int skip = _bytes.Length >= 3 && _bytes[0] == 0xEF && _bytes[1] == 0xBB && _bytes[2] == 0xBF ? 3 : 0;
                 return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return (byte[])_bytes.Clone(); }
         }
 
         public override string ToString()
