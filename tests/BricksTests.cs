@@ -110,11 +110,13 @@ public class BricksTests : EngineTest
         Collider farCollider = farPart.AddComponent<BoxCollider>();
         Collider nearCollider = near.gameObject.AddComponent<BoxCollider>();
 
-        EngineHost.SendMessage(go, "OnTriggerEnter", noFields.gameObject.AddComponent<BoxCollider>());
+        Collider noFieldsCollider = noFields.gameObject.AddComponent<BoxCollider>();
+        EngineHost.SendMessage(go, "OnTriggerEnter", noFieldsCollider);
         Assert.Null(pointer.ClosestBrick);
 
-        // The first one is closest at once (found through the collider's parent).
+        // The first one is closest at once (found through the collider's parent); an untracked one does not take its place.
         EngineHost.SendMessage(go, "OnTriggerEnter", farCollider);
+        EngineHost.SendMessage(go, "OnTriggerEnter", noFieldsCollider);
         Assert.Same(far, pointer.ClosestBrick);
 
         // With two, the next frame picks the one whose free field is nearer.

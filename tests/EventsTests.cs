@@ -34,6 +34,16 @@ public class EventsTests : EngineTest
         ev.UnregisterEvent(second);
         ev.Raise();
         Assert.Equal(new[] { "first" }, order);
+
+        // Once raised, a sticky event fires a response registered later that asks for it, until cleared.
+        ev.Sticky = true;
+        ev.Raise();
+        order.Clear();
+        ev.RegisterEvent(second, true);
+        ev.UnregisterEvent(second);
+        ev.ClearStickyEvents();
+        ev.RegisterEvent(second, true);
+        Assert.Equal(new[] { "second" }, order);
     }
 
     [Fact]
@@ -82,6 +92,14 @@ public class EventsTests : EngineTest
         Assert.True(listener.enabled);
         ev.Raise(data);
         Assert.Same(data, received);
+
+        // On a sticky event a listener enabled after the raise hears its payload.
+        ev.Sticky = true;
+        ev.Raise(data);
+        listener.enabled = false;
+        received = null;
+        listener.enabled = true;
+        Assert.Same(data, received);
     }
 
     private static LocalizationData Data(LanguageCode language, LocaleCode locale)
@@ -114,7 +132,6 @@ public class EventsTests : EngineTest
         // Neither editor nor device: the current language is the default en/US.
         Assert.Same(controller, LocalizationController.Instance);
         Assert.Equal(LanguageCode.en, controller.CurrentLangID.LanguageCode);
-        Assert.Same(enUS, controller.CurrentLanguageData);
 
         // A second controller warns and destroys itself.
         var second = MakeController("Second", new[] { fr });
@@ -131,6 +148,7 @@ public class EventsTests : EngineTest
         SerializedFields.Set(controller, "_currentLangID", new LanguageID { LanguageCode = LanguageCode.fr, LocaleCode = LocaleCode.FR });
         EngineHost.SendMessage(controller.gameObject, "OnApplicationPause", false);
         Assert.Same(enUS, received);
+        Assert.Same(enUS, controller.CurrentLanguageData);
         received = null;
         EngineHost.SendMessage(controller.gameObject, "OnApplicationPause", false);
         Assert.Null(received);

@@ -130,6 +130,20 @@ public class GraphTests : EngineTest
     }
 
     [Fact]
+    public void ConditionsFollowTheirOwnOutputSlot()
+    {
+        // A non-condition output before the condition, and an empty slot before the child that succeeds.
+        var z = Add<TransitionNode>("Z");
+        foreach (VignetteNode condition in new VignetteNode[] { Add<FirstAvailableCondition>("fa", null, Bool("z", true, z)), Add<AnyCondition>("any", null, Bool("w", true, z)) })
+        {
+            var graph = new VignetteRuntimeGraph(Add<TransitionNode>("T", Add<TransitionNode>("X"), condition));
+            graph.Start();
+            graph.Update();
+            Assert.Same(z, graph.Current.Source);
+        }
+    }
+
+    [Fact]
     public void ConditionAndTransitionValidationReportErrorsAndWarnings()
     {
         Assert.Contains(Add<BooleanCondition>("lonely").Validate().Errors, e => e.Text == $"(ID:{_id}) Requires at least one child");

@@ -105,11 +105,10 @@ namespace UnityEngine
             EngineHost.SendMessage(gameObject, "OnPostRender", null);
         }
 
-        private static bool SendRenderImage(MonoBehaviour target, Texture source, RenderTexture destination)
+        private static bool SendRenderImage(MonoBehaviour target, RenderTexture source, RenderTexture destination)
         {
-            MethodInfo m = target.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-                null, new[] { typeof(Texture), typeof(RenderTexture) }, null)
-                ?? target.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+            // As the engine, only the (RenderTexture, RenderTexture) form of the message is sent.
+            MethodInfo m = target.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.ExactBinding,
                 null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
             if (m == null)
                 return false;

@@ -40,7 +40,7 @@ namespace RENNOTIA.GFX
 		/// <summary>
 		/// pass selects which pass of the shader performs the blit.
 		/// </summary>
-		protected virtual void OnRenderImage(Texture src, RenderTexture dst)
+		protected virtual void OnRenderImage(RenderTexture src, RenderTexture dst)
 		{
 			Graphics.Blit(src, dst, material, pass);
 		}

@@ -21,8 +21,10 @@ namespace RENNOTIA.BriviRex.GlobalEvents
         public void RegisterEvent(T response, bool triggerStickyEvents = false)
         {
             // The same response can be added more than once, and it is then invoked once for each
-            // time it was added. triggerStickyEvents has no effect here.
+            // time it was added. With triggerStickyEvents, a stuck event passes it the stored payload.
             genericEvents.Add(response);
+            if (triggerStickyEvents && stuck)
+                response.Invoke((K)(object)stickyData);
         }
 
         public void UnregisterEvent(T response, bool triggerStickyEvents = false)
@@ -39,6 +41,8 @@ namespace RENNOTIA.BriviRex.GlobalEvents
         /// <param name="data">{Type} the parameter to pass on.</param>
         public void Raise(K data)
         {
+            if (Sticky)
+                stickyData = data as Object;
             base.Raise();
             // The loop runs backwards so that a listener can unregister itself during Invoke
             // without an index being skipped.

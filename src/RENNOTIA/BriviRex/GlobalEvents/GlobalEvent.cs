@@ -39,8 +39,10 @@ namespace RENNOTIA.BriviRex.GlobalEvents
 				return;
 			}
 			// There is no duplicate check, so registering twice makes the response fire twice for
-			// each Raise. triggerStickyEvents has no effect here.
+			// each Raise. With triggerStickyEvents, a stuck event fires the response at once.
 			events.Add(response);
+			if (triggerStickyEvents && stuck)
+				response.Invoke();
 		}
 
 		public void UnregisterEvent(UnityEvent response)
@@ -63,8 +65,7 @@ namespace RENNOTIA.BriviRex.GlobalEvents
 				if (events[i] != null)
 					events[i].Invoke();
 			}
-			// The stuck flag is set only after the listeners have run. Nothing shown reads it
-			// back.
+			// The stuck flag is set only after the listeners have run; RegisterEvent reads it.
 			if (Sticky)
 				stuck = true;
 		}

@@ -165,8 +165,9 @@ namespace RENNOTIA.BriviRex.Pointer
 
                 if (pi == null)
                 {
-                    // A hit without PointerInteractable returns early, so the hover, the cursor
-                    // and this frame's drag update are all skipped.
+                    // A hit without PointerInteractable ends the hover and returns early, so the
+                    // cursor and this frame's drag update are skipped.
+                    SetHoveredObject(null);
                     Debug.LogWarning(hitGO.name + "." + raycastHitResult.collider.name + " Hit Pointer layer object that does not have a PointerInteractable component.", hitGO);
                     return;
                 }

@@ -40,9 +40,9 @@ namespace RENNOTIA.BriviRex.Pointer
                     _proximityBricks.Add(hitBrick);
                 }
 
-                // With a single candidate it is closest at once; Update then picks the nearest
-                // field each frame.
-                if (_proximityBricks.Count == 1)
+                // With a single tracked candidate it is closest at once; Update then picks the
+                // nearest field each frame.
+                if (_proximityBricks.Count == 1 && _proximityBricks[0] == hitBrick)
                 {
                     _closestBrick = hitBrick;
                     _closestField = hitBrick.FieldClosestToPoint(hitBrick.GetFreeConnectionFields(), transform.position);
@@ -60,8 +60,8 @@ namespace RENNOTIA.BriviRex.Pointer
             }
 
             // An exit from an untracked brick still clears the closest brick when the list is
-            // empty.
-            if (_proximityBricks.Count == 0)
+            // empty; the closest brick leaving clears it too, and Update picks again.
+            if (_proximityBricks.Count == 0 || hitBrick == _closestBrick)
             {
                 _closestBrick = null;
                 _closestField = null;

@@ -82,7 +82,7 @@ namespace RENNOTIA.GFX.ImageEffects
 		{
 			offscreenBuffer.Render(sourceCamera, replacementDef);
 		}
-		protected override void OnRenderImage(Texture src, RenderTexture dst)
+		protected override void OnRenderImage(RenderTexture src, RenderTexture dst)
 		{
 			// Set every frame so changes to distortionAmount take effect while running.
 			material.SetFloat(id_Amount, distortionAmount);

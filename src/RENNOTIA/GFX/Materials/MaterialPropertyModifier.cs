@@ -50,7 +50,7 @@ namespace RENNOTIA.GFX.Materials
 			}
 			else
 			{
-				_internalManagedRenderers = new List<Renderer>(managedRenderers);
+				_internalManagedRenderers = new List<Renderer>(managedRenderers.Length);
 				for (int i = 0; i < managedRenderers.Length; i++)
 				{
 					BindMaterialStateToRenderer(managedRenderers[i]);

@@ -44,7 +44,7 @@ namespace RENNOTIA.StateGraph.Nodes
 					var condition = Conditions[i];
 					if (!condition.Successful())
 					{
-						_selectedChild = i;
+						_selectedChild = System.Array.IndexOf(Source.Children, condition.Source);
 						return false;
 					}
 					condition.State = ConditionState.Success;

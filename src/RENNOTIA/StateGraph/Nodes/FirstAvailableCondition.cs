@@ -69,7 +69,7 @@ namespace RENNOTIA.StateGraph.Nodes
 
 					if ( child.Successful() )
 					{
-						_selectedChild = i;
+						_selectedChild = System.Array.IndexOf( Source.Children, child.Source );
 						return true;
 					}
 					else

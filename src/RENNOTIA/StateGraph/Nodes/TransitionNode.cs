@@ -84,7 +84,7 @@ namespace RENNOTIA.StateGraph.Nodes
 			}
 
 			/// <summary>
-			/// Returns the index of the first succeeding condition, or -1 to keep waiting.
+			/// Returns the output of the first succeeding condition, or -1 to keep waiting.
 			/// Conditions after the winner are not updated that frame.
 			/// </summary>
 			int CheckConditions()
@@ -107,7 +107,7 @@ namespace RENNOTIA.StateGraph.Nodes
 
 					// Marks the winner Success so the editor view shows it in that state's colour.
 					condition.State = ConditionState.Success;
-					return i;
+					return System.Array.IndexOf( Source.Children, condition.Source );
 				}
 
 				return -1;
