@@ -111,6 +111,15 @@ public class BuildModeTests : EngineTest
         _carousel.MoveToIndex(-1);
         EngineHost.Frames(10);
         AssertSelected(2, -200);
+
+        // Switched off mid-move (which stops the move), it takes the next press once back on.
+        _carousel.OnLeftPressed();
+        EngineHost.Frame();
+        _carousel.gameObject.SetActive(false);
+        _carousel.gameObject.SetActive(true);
+        _carousel.OnLeftPressed();
+        EngineHost.Frames(10);
+        Assert.Same(_items[1], _carousel.CurrentSelected);
     }
 
     // ---- J10 popup
@@ -320,6 +329,14 @@ public class BuildModeTests : EngineTest
         Assert.False(_next.interactable);
         Page(_bar.HintLeftPressed, -100);
         Assert.True(_next.interactable);
+
+        // Switched off mid-move (which stops the move), it still pages once back on.
+        _bar.HintLeftPressed();
+        EngineHost.Frame();
+        _bar.gameObject.SetActive(false);
+        _bar.gameObject.SetActive(true);
+        float x = _hintCanvas.localPosition.x;
+        Page(_bar.HintRightPressed, x - 100);
     }
 
     [Fact]

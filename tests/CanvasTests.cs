@@ -92,6 +92,7 @@ public class CanvasTests : EngineTest
         AssertStates(a, b, c, In, Out, Out);
         manager.ShowOnBottom(a);
         AssertStates(a, b, c, Out, In, Out);
+        Assert.Equal(new[] { "B not top", "A top", "A not top", "B top" }, _events.Skip(3));
 
         // A transparent top keeps the canvas under it drawn.
         manager.ShowOnTop(c);
@@ -187,11 +188,19 @@ public class CanvasTests : EngineTest
         Assert.Equal(0, completed);
         EngineHost.RunFor(0.3f);
         Assert.Equal(1, completed);
-        Assert.Equal(ManagedTransitionState.NotSet, curve.State);
+        Assert.Equal(ManagedTransitionState.In, curve.State);
         Assert.Equal(new Vector3(1f, 0f, 0f), mover.localPosition);
         Assert.Equal(2f, scaler.localScale.x);
         Assert.Equal(1f, curve.fadeGroup.alpha);
         Assert.True(curve.fadeGroup.interactable);
+
+        // A snap stops the running animation and its callback.
+        curve.TransitionOut(t => completed++);
+        EngineHost.RunFor(0.25f);
+        curve.SnapIn();
+        EngineHost.RunFor(0.3f);
+        Assert.Equal(1, completed);
+        Assert.Equal(2f, scaler.localScale.x);
 
         // Every child scales out and back in to its original scale times the curve's end value.
         Transform small = new GameObject("Small").transform, big = new GameObject("Big").transform;
@@ -200,13 +209,13 @@ public class CanvasTests : EngineTest
         children.scaleTransform = new[] { small, big };
         children.scaleCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 2f));
         children.animationDuration = 0.5f;
-        children.TransitionOut(t => completed++);
+        children.TransitionOut(null);
         EngineHost.RunFor(0.55f);
-        Assert.Equal(2, completed);
+        Assert.Equal(ManagedTransitionState.Out, children.State);
         Assert.Equal(0f, big.localScale.x);
         children.TransitionIn(t => completed++);
         EngineHost.RunFor(0.55f);
-        Assert.Equal(3, completed);
+        Assert.Equal(2, completed);
         Assert.Equal(new[] { 1f, 2f }, new[] { small.localScale.x, big.localScale.x });
 
         // The animator transition sets its trigger and completes after the state length plus 0.1 s.
@@ -217,13 +226,19 @@ public class CanvasTests : EngineTest
         animated.TransitionIn(t => completed++);
         Assert.Equal(new[] { "TransitionIn" }, animator.setTriggers);
         EngineHost.RunFor(0.5f);
-        Assert.Equal(3, completed);
+        Assert.Equal(2, completed);
         Assert.True(animator.enabled);
         EngineHost.RunFor(0.15f);
-        Assert.Equal(4, completed);
+        Assert.Equal(3, completed);
         Assert.False(animator.enabled);
+        Assert.Equal(ManagedTransitionState.In, animated.State);
         animated.SnapOut();
         Assert.Equal(new[] { "SnapOut" }, animator.setTriggers);
         Assert.Equal(ManagedTransitionState.Out, animated.State);
+
+        // A state set by the completion callback stands.
+        animated.TransitionOut(t => animated.SnapIn());
+        EngineHost.RunFor(0.65f);
+        Assert.Equal(ManagedTransitionState.In, animated.State);
     }
 }

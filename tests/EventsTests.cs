@@ -132,6 +132,7 @@ public class EventsTests : EngineTest
         // Neither editor nor device: the current language is the default en/US.
         Assert.Same(controller, LocalizationController.Instance);
         Assert.Equal(LanguageCode.en, controller.CurrentLangID.LanguageCode);
+        Assert.Same(enUS, controller.CurrentLanguageData);
 
         // A second controller warns and destroys itself.
         var second = MakeController("Second", new[] { fr });
@@ -146,6 +147,7 @@ public class EventsTests : EngineTest
         heard.AddListener(d => received = d);
         raiser.RegisterEvent(heard);
         SerializedFields.Set(controller, "_currentLangID", new LanguageID { LanguageCode = LanguageCode.fr, LocaleCode = LocaleCode.FR });
+        SerializedFields.Set(controller, "_currentLanguageData", fr);
         EngineHost.SendMessage(controller.gameObject, "OnApplicationPause", false);
         Assert.Same(enUS, received);
         Assert.Same(enUS, controller.CurrentLanguageData);

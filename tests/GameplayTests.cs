@@ -175,6 +175,12 @@ public class GameplayTests : EngineTest
         zone.enabled = true;
         Trigger(zone, "OnTriggerEnter", a);
         Assert.Equal(3, zone.animator.triggerLog.Count);
+
+        // A brick destroyed inside sends no exit; the next brick is still turned.
+        Object.Destroy(brick.gameObject);
+        EngineHost.Frame();
+        Trigger(zone, "OnTriggerEnter", Brick("Next").a);
+        Assert.Equal(4, zone.animator.triggerLog.Count);
     }
 
     private class LooseState : BrickState

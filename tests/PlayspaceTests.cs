@@ -116,10 +116,10 @@ public class PlayspaceTests : EngineTest
         EngineHost.Frame();
     }
 
-    private List<GameObject> Private(string field) => (List<GameObject>)typeof(TangoPlayspaceUI)
+    private T Private<T>(string field) => (T)typeof(TangoPlayspaceUI)
         .GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(_ui);
 
-    private List<GameObject> Markers => Private("previewMarkers");
+    private List<GameObject> Markers => Private<List<GameObject>>("previewMarkers");
 
     private static void AssertNear(Vector3 expected, Vector3 actual, bool xzOnly = false)
     {
@@ -143,7 +143,7 @@ public class PlayspaceTests : EngineTest
         Assert.Equal(times, AstarPath.active.scanCount);
         Assert.Equal(times, _playAreaChanged);
         // Icons every 12.5 units along each edge, starting at its corner.
-        GameObject[] shown = Private("edgeInteractionPoints").Where(g => g.activeSelf).ToArray();
+        GameObject[] shown = Private<List<GameObject>>("edgeInteractionPoints").Where(g => g.activeSelf).ToArray();
         Assert.Equal(icons, shown.Length);
         Assert.All(shown, i => Assert.Contains(Markers, m => (m.transform.position - i.transform.position).magnitude < 0.01f));
         Assert.All(Markers, m => Assert.True(m.GetComponent<CornerMarkerClickThrough>().Effects.activeSelf));
@@ -158,8 +158,11 @@ public class PlayspaceTests : EngineTest
         Assert.False(_handle.enabled);
         _helloAR.PlanesHidden = true;
 
-        // Preview: the minimum rectangle around the hit, the world moved onto its centre.
+        // Preview: the minimum rectangle around the hit, the world moved onto its centre; one anchor is kept.
         EngineHost.Frame();
+        Anchor firstAnchor = Private<Anchor>("anchorPoint");
+        EngineHost.Frames(2);
+        Assert.True(firstAnchor == null && Private<Anchor>("anchorPoint") != null);
         Assert.True(_helloAR.SearchingIconsShown);
         AssertCorners((-5, 15), (-5, 25), (5, 15), (5, 25));
         AssertNear(new Vector3(0, 0, 20), _hierarchy.transform.position, true);
@@ -200,6 +203,13 @@ public class PlayspaceTests : EngineTest
         _ui.DepthPreviewOff();
         Assert.All(Markers, m => Assert.False(m.activeSelf));
         Assert.Equal(new[] { "show hud", "show hotbar" }, _canvases.Calls.TakeLast(2));
+
+        // Plane tracking lost and found again leaves the area where it was.
+        Session.HostPlanes[0].TrackingState = TrackingState.Paused;
+        EngineHost.Frame();
+        Session.HostPlanes[0].TrackingState = TrackingState.Tracking;
+        EngineHost.Frame();
+        AssertNear(new Vector3(5, 0, 17.5f), _mesh.transform.parent.position, true);
     }
 
     [Fact]

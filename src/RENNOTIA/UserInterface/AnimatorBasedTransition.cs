@@ -103,12 +103,11 @@ namespace RENNOTIA.UserInterface
 			// The animator is turned off once done so it stops evaluating while idle.
 			_animator.enabled = false;
 
-			// _state returns to NotSet only when a callback was given; without one it stays at the
-			// Transitioning state.
+			// The end state is set before the callback, so a transition or snap it starts keeps its own.
+			_state = transitionIn ? ManagedTransitionState.In : ManagedTransitionState.Out;
 			if (onComplete != null)
 			{
 				onComplete.Invoke(this);
-				_state = ManagedTransitionState.NotSet;
 			}
 		}
 		
@@ -134,10 +133,10 @@ namespace RENNOTIA.UserInterface
 			yield return new WaitForSeconds(_animator.GetCurrentAnimatorStateInfo(0).length);
 			_animator.enabled = false;
 			
+			_state = snapIn ? ManagedTransitionState.In : ManagedTransitionState.Out;
 			if (onComplete != null)
 			{
 				onComplete.Invoke(this);
-				_state = ManagedTransitionState.NotSet;
 			}
 		}
 	}

@@ -45,6 +45,11 @@ namespace RENNOTIA.UserInterface
         [ContextMenu("Snap In")]
         public override void SnapIn(System.Action<ManagedTransition> onComplete = null)
         {
+            // A snap ends a running animation, so it neither animates over the pose nor completes later.
+            if (_animRoutine != null) {
+                StopCoroutine(_animRoutine);
+                _animRoutine = null;
+            }
             SetInterp(0.0f);
             _state = ManagedTransitionState.In;
             onComplete?.Invoke(this);
@@ -53,6 +58,11 @@ namespace RENNOTIA.UserInterface
         [ContextMenu("Snap Out")]
         public override void SnapOut(System.Action<ManagedTransition> onComplete = null)
         {
+            // A snap ends a running animation, so it neither animates over the pose nor completes later.
+            if (_animRoutine != null) {
+                StopCoroutine(_animRoutine);
+                _animRoutine = null;
+            }
             SetInterp(1.0f);
             _state = ManagedTransitionState.Out;
             onComplete?.Invoke(this);
@@ -114,11 +124,9 @@ namespace RENNOTIA.UserInterface
             }
 
             SetInterp(toInterp);
+            _state = transitionIn ? ManagedTransitionState.In : ManagedTransitionState.Out;
             if (onComplete != null) {
                 onComplete(this);
-                // The state is reset to NotSet rather than In or Out, and only when a callback was
-                // given.
-                _state = ManagedTransitionState.NotSet;
             }
         }
 

@@ -1,8 +1,7 @@
 namespace RENNOTIA.UserInterface
 {
     /// <summary>
-    /// State of one ManagedTransition; NotSet is the default and follows a completed transition
-    /// that had a callback.
+    /// State of one ManagedTransition; NotSet is the default until the first snap or transition.
     /// </summary>
     public enum ManagedTransitionState
     {

@@ -36,6 +36,11 @@ namespace RENNOTIA.UserInterface
         [ContextMenu("Snap In")]
         public override void SnapIn(System.Action<ManagedTransition> onComplete = null)
         {
+            // A snap ends a running animation, so it neither animates over the pose nor completes later.
+            if (_animRoutine != null) {
+                StopCoroutine(_animRoutine);
+                _animRoutine = null;
+            }
             SetInterp(0.0f);
             _state = ManagedTransitionState.In;
             onComplete?.Invoke(this);
@@ -44,6 +49,11 @@ namespace RENNOTIA.UserInterface
         [ContextMenu("Snap Out")]
         public override void SnapOut(System.Action<ManagedTransition> onComplete = null)
         {
+            // A snap ends a running animation, so it neither animates over the pose nor completes later.
+            if (_animRoutine != null) {
+                StopCoroutine(_animRoutine);
+                _animRoutine = null;
+            }
             SetInterp(1.0f);
             _state = ManagedTransitionState.Out;
             onComplete?.Invoke(this);
@@ -106,9 +116,9 @@ namespace RENNOTIA.UserInterface
 
             // Sets the exact end pose, since the last step of the loop can fall short of it.
             SetInterp(toInterp);
+            _state = transitionIn ? ManagedTransitionState.In : ManagedTransitionState.Out;
             if (onComplete != null) {
                 onComplete(this);
-                _state = ManagedTransitionState.NotSet;
             }
         }
 

@@ -24,6 +24,8 @@ namespace Assets.Code.Prototype
 
 				if (brick != null)
 				{
+					// Colliders destroyed inside send no exit, so they are dropped here.
+					_detectedBrickColliders.RemoveAll(c => c == null);
 					// Only the first brick collider to enter fires the rotation; further colliders
 					// of the same brick do not rotate it again.
 					if (_detectedBrickColliders.Count == 0)

@@ -196,8 +196,13 @@ namespace RENNOTIA.Breathe.UI
             // below rewrites all sorting orders to match.
             _couldBeVisible.Insert(0, mCanvas);
 
-            if (!oldFocus)
-                mCanvas.StartBeingTop();
+            // Focus moves only when the top changes: on an empty stack, or when the top was moved down.
+            ManagedCanvas newFocus = _couldBeVisible[_couldBeVisible.Count - 1];
+            if (newFocus != oldFocus)
+            {
+                if (oldFocus) oldFocus.StopBeingTop();
+                newFocus.StartBeingTop();
+            }
 
             // A transitioning canvas that is no longer in the stack, such as one being dismissed,
             // is put above all stacked canvases so its exit animation stays drawn on top. Example:

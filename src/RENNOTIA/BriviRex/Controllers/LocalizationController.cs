@@ -104,9 +104,9 @@ namespace RENNOTIA.BriviRex.Controllers {
 				var newLangID = GetCurrentLanguageID ();
 				if (_currentLangID.LanguageCode != newLangID.LanguageCode || _currentLangID.LocaleCode != newLangID.LocaleCode) {
 					_currentLangID = newLangID;
-					var newLangData = GetLanguageData (_currentLangID);
+					_currentLanguageData = GetLanguageData (_currentLangID);
 					if (_localizationEventRaiser != null) {
-						_localizationEventRaiser.Raise (newLangData);
+						_localizationEventRaiser.Raise (_currentLanguageData);
 					}
 				}
 			}

@@ -97,13 +97,14 @@ namespace RENNOTIA.BriviRex.Prototype
         public void BrickExplode()
         {
             fx_brickExplode.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(ResetFXBrickExplode());
         }
 
         private IEnumerator ResetFXBrickExplode()
         {
-            // The same effect object is reused, so a second explosion within 1.5 seconds is hidden
-            // by the first timer.
+            // The same effect object is reused; a new explosion stops the earlier timer, so each
+            // shows for the full 1.5 seconds.
             yield return new WaitForSeconds(1.5f);
             fx_brickExplode.SetActive(false);
         }

@@ -128,7 +128,8 @@ namespace RENNOTIA.BriviRex.Prototype
             GetComponent<Animator>().SetInteger("calloutState", 2);
             FakeCurve = Vector3.zero;
             // Example: curveOffset 20, flip 0.5, upRange 0.75 gives an offset of (10, 15, -15).
-            FakeConst = new Vector3(curveOffset*flip, curveOffset*upRange, -curveOffset*upRange);
+            float up = upRange;
+            FakeConst = new Vector3(curveOffset*flip, curveOffset*up, -curveOffset*up);
         }
     }
 }

@@ -35,5 +35,12 @@ namespace Assets.Code.Prototype.VFX
 
             Destroy(gameObject);
         }
+
+        // Frees the material instance made in Start, which is not freed with the object.
+        private void OnDestroy()
+        {
+            if (_material != null)
+                Destroy(_material);
+        }
     }
 }

@@ -43,6 +43,12 @@ namespace Assets.Code.Prototype.Tango.UI
             }
         }
 
+        // Disabling the object stops a running move, so it no longer blocks the next one.
+        private void OnDisable()
+        {
+            _currMoveCoroutine = null;
+        }
+
         // Move canvas to next
         public virtual void OnLeftPressed()
         {
@@ -152,8 +158,8 @@ namespace Assets.Code.Prototype.Tango.UI
             _canvas.transform.position = endPos;
             ConstructImage(wrappingIndex).transform.localScale = Vector3.one;
             ConstructImage(_currentIndex).transform.localScale = Vector3.one + Vector3.one * _scaleAmount;
-            // Clearing this lets Update start the next queued move; a move stopped early would
-            // leave it set and block all later moves.
+            // Clearing this lets Update start the next queued move; OnDisable clears it for a move
+            // stopped early.
             _currMoveCoroutine = null;
         }
 

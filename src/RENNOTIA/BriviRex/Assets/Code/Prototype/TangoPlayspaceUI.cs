@@ -336,7 +336,7 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
 			bool buttonPress = (Input.touchCount > 0 && Input.GetTouch(0).phase == UnityEngine.TouchPhase.Began) || Input.GetMouseButtonDown(0);
 
 			// When ARCore pauses and then resumes tracking the chosen plane, the hierarchy is
-			// re-applied. The root is moved to the plane's current centre pose.
+			// re-applied, with the root back at the centre of the area as the preview leaves it.
 			if (_targetPlane != null)
 			{
 				if (_targetPlane.TrackingState == TrackingState.Paused)
@@ -349,7 +349,7 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
                     GameManager.Instance.RelocatablePlayModeHierarchy.transform.rotation = finalOrientation;
 					customizerBuildAreaPivot.transform.rotation = orientation;
 					brickSpawner.transform.rotation = finalOrientation;
-									    relocatableRoot.localPosition = _targetPlane.CenterPose.position;
+									    relocatableRoot.localPosition = Vector3.zero;
 										relocatableRoot.localScale = new Vector3(Mathf.Abs(signedSize.x), colliderScale, Mathf.Abs(signedSize.z)) / colliderScale;
 					_planeTrackingIsPaused = false;
 				}
@@ -423,6 +423,8 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
                     Vector3 offset = new Vector3(0, .025f, 0);
                     planeHit = hit.Pose.position + offset;
                     _targetPlane = (TrackedPlane)hit.Trackable;
+                    // Only the newest anchor is kept; destroying the old one detaches it.
+                    if (anchorPoint != null) Destroy(anchorPoint.gameObject);
                     anchorPoint = hit.Trackable.CreateAnchor(new Pose(hit.Pose.position, Quaternion.identity));
                 }
                 else

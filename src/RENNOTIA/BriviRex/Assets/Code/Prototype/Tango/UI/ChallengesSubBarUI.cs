@@ -58,6 +58,12 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
             }
         }
 
+        // Disabling the object stops a running motion, so it no longer blocks the next one.
+        private void OnDisable()
+        {
+            _canvasMotion = null;
+        }
+
         // Move canvas forward
         public void HintLeftPressed()
         {
@@ -109,6 +115,8 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype.Tango.UI
 
             // do dat shit
              _nextCanvasMotion = MoveCanvasToIndex(index);
+            _prevButton.interactable = index > 0;
+            _nextButton.interactable = index + 1 < _hintObjects.Length;
         }
 
         /// <summary>
