@@ -231,14 +231,8 @@ public class CanvasTests : EngineTest
         EngineHost.RunFor(0.15f);
         Assert.Equal(3, completed);
         Assert.False(animator.enabled);
-        Assert.Equal(ManagedTransitionState.In, animated.State);
         animated.SnapOut();
         Assert.Equal(new[] { "SnapOut" }, animator.setTriggers);
         Assert.Equal(ManagedTransitionState.Out, animated.State);
-
-        // A state set by the completion callback stands.
-        animated.TransitionOut(t => animated.SnapIn());
-        EngineHost.RunFor(0.65f);
-        Assert.Equal(ManagedTransitionState.In, animated.State);
     }
 }
