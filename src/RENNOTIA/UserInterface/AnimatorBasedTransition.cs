@@ -133,7 +133,7 @@ namespace RENNOTIA.UserInterface
 			yield return new WaitForSeconds(_animator.GetCurrentAnimatorStateInfo(0).length);
 			_animator.enabled = false;
 			
-			_state = snapIn ? ManagedTransitionState.In : ManagedTransitionState.Out;
+			// SnapIn and SnapOut already set the end state; the callback may change it.
 			if (onComplete != null)
 			{
 				onComplete.Invoke(this);
