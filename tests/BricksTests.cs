@@ -8,7 +8,7 @@ using RENNOTIA.BriviRex.Pointer;
 using UnityEngine;
 using Xunit;
 
-// J13, J14, J16. The primitives are made-up test data in tests/Resources/LEGO/Primitives.
+// FieldInfoFactory, AutoconnectBaseBricks and PointerCollider. The primitives are made-up test data in tests/Resources/LEGO/Primitives.
 public class BricksTests : EngineTest
 {
     private static void Near(Vector3 expected, Vector3 actual)

@@ -37,7 +37,7 @@ public class BuildModeTests : EngineTest
         return c;
     }
 
-    // ---- J8 carousel: 3 items 100 apart (copies on both sides), canvas at 0, item 0 selected.
+    // ---- carousel: 3 items 100 apart (copies on both sides), canvas at 0, item 0 selected.
 
     private BuildCarouselUIBase<CarouselItem> _carousel;
     private Transform _canvas;
@@ -122,7 +122,7 @@ public class BuildModeTests : EngineTest
         Assert.Same(_items[1], _carousel.CurrentSelected);
     }
 
-    // ---- J10 popup
+    // ---- popup
 
     [Fact]
     public void PopupConfirmRunsTheCallbackThenHidesCancelOnlyHides()
@@ -139,7 +139,7 @@ public class BuildModeTests : EngineTest
         Assert.Equal("shown ", calls); // run once, before hiding
     }
 
-    // ---- J9 build mode UI
+    // ---- build mode UI
 
     private BuildModeUI _ui;
     private SubBarUI _rotate, _palette;
@@ -265,7 +265,7 @@ public class BuildModeTests : EngineTest
         Assert.Equal(new[] { "OnPaintButtonDown(True)", "OnPaintButtonDown(False)" }, _scene.Calls);
     }
 
-    // ---- J11 challenges bar: hints 100 apart, chapter 1 pages 0..2
+    // ---- challenges bar: hints 100 apart, chapter 1 pages 0..2
 
     private ChallengesSubBarUI _bar;
     private Hint[] _hints;

@@ -6,7 +6,7 @@ using RENNOTIA.Frostbound.Audio;
 using UnityEngine;
 using Xunit;
 
-// J2..J7: the small gameplay components.
+// The small gameplay components.
 public class GameplayTests : EngineTest
 {
     private static bool Near(Quaternion a, Quaternion b) => Quaternion.Angle(a, b) < 0.01f;

@@ -78,7 +78,7 @@ public class GfxTests : EngineTest
 
     private static Renderer Child(Renderer r) => r.transform.GetChild(0).GetComponent<Renderer>();
 
-    #region J24 MaterialPropertyModifier
+    #region MaterialPropertyModifier
 
     private static MaterialPropertyModifier MakeModifier(GameObject go, Renderer managed, int slot, params MaterialPropertyBinding[] bindings)
     {
@@ -177,7 +177,7 @@ public class GfxTests : EngineTest
 
     #endregion
 
-    #region J25 MaterialPropertyBlockOverride
+    #region MaterialPropertyBlockOverride
 
     [Theory]
     [InlineData(true)]
@@ -216,7 +216,7 @@ public class GfxTests : EngineTest
 
     #endregion
 
-    #region J26 ImageFX
+    #region ImageFX
 
     private static Color ReadPixel(RenderTexture texture)
     {
@@ -307,7 +307,7 @@ public class GfxTests : EngineTest
 
     #endregion
 
-    #region J27 PlatformConfig
+    #region PlatformConfig
 
     private static PlatformDefinition Definition(int lod, float lodBias, int aa, int textureLimit)
     {
@@ -377,7 +377,7 @@ public class GfxTests : EngineTest
 
     #endregion
 
-    #region J15 BrickColorVariant
+    #region BrickColorVariant
 
     [Fact]
     public void BrickColorVariant_LoadsVariantsOnEveryMeshAndReconnects()

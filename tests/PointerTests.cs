@@ -31,7 +31,7 @@ public class CountingInteractable : PointerInteractable
     }
 }
 
-// J17, J18, J19, J20.
+// InteractionPointer and its interactables, PointerFeedback, PointerLocator and Reticle.
 public class PointerTests : EngineTest
 {
     private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;

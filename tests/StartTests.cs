@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J1: the start, through the first scene the example builds.
+// The start, through the first scene the example builds.
 public class StartTests : EngineTest
 {
     // Looks at the character copy while it exists (it lives for one frame only).

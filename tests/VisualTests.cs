@@ -19,7 +19,7 @@ using static UnityEngine.EngineHost;
 
 public class CounterLabel : TMPro.TMP_Text { }
 
-// J30..J34: the visual components.
+// The visual components.
 public class VisualTests : EngineTest
 {
     private static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 1e-3f;
@@ -34,7 +34,7 @@ public class VisualTests : EngineTest
         return go;
     }
 
-    // J30: the effects go on the bottom diagonal more across the view.
+    // BrickEffectsHelper: the effects go on the bottom diagonal more across the view.
     [Theory]
     [InlineData(10f, 2f)]
     [InlineData(-10f, -2f)]
@@ -128,7 +128,7 @@ public class VisualTests : EngineTest
         Assert.True(callout == null);
     }
 
-    // J32: a 2x2x2 sculpture at (0,1,0) seen from (0,0,-10).
+    // PictureTaker: a 2x2x2 sculpture at (0,1,0) seen from (0,0,-10).
 
     [Fact]
     public void ZTakesABorderedPictureOfTheSculpture()
