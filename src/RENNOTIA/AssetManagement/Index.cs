@@ -156,9 +156,9 @@ namespace RENNOTIA.AssetManagement
 			{
 				return $"<guid:{guid} not found in index>";
 			}
-			string indexEntry = GuidToEntry[parsedGuid].ResourcePath;
+			string resourcePath = GuidToEntry[parsedGuid].ResourcePath;
 			
-			return !string.IsNullOrEmpty(indexEntry) ? indexEntry : $"<guid:{guid} path empty>";
+			return !string.IsNullOrEmpty(resourcePath) ? resourcePath : $"<guid:{guid} path empty>";
 		}
 
 		public bool GuidExists(string guid)
@@ -240,12 +240,12 @@ namespace RENNOTIA.AssetManagement
 		/// </summary>
 		public List<IndexEntry> GetAssetsOfType(int assetCategory)
 		{
-			if (!AssetTypeToAllEntries.TryGetValue(assetCategory, out List<IndexEntry> indexEntry))
+			if (!AssetTypeToAllEntries.TryGetValue(assetCategory, out List<IndexEntry> entries))
 			{
-				indexEntry = new List<IndexEntry>();
+				entries = new List<IndexEntry>();
 			}
 
-			return indexEntry;
+			return entries;
 		}
 
 		public List<string> GetAssetPathsInPath(string path, int assetCategory)

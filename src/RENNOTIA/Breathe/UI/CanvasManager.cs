@@ -240,13 +240,13 @@ namespace RENNOTIA.Breathe.UI
             ManagedCanvas oldFocus = _couldBeVisible.Count > 0 ? _couldBeVisible[_couldBeVisible.Count - 1] : null;
 
             // Adjust the occlusion of the canvases
-            bool snapOutUnoccluded = AdjustCanvasOcclusion(mCanvas);
+            bool canvasOccluded = AdjustCanvasOcclusion(mCanvas);
 
             // Remove all instances of this canvasView
             _couldBeVisible.RemoveAll(c => c == mCanvas);
 
             // Process mCanvas that cannot be seen
-            if (snapOutUnoccluded)
+            if (canvasOccluded)
             {
                 if (mCanvas.Visibility != ManagedCanvasVisibility.Out)
                     mCanvas.SnapOut();
@@ -380,7 +380,7 @@ namespace RENNOTIA.Breathe.UI
         private bool AdjustCanvasOcclusion(ManagedCanvas manipulatingCanvas = null)
         {
             bool occludedByTopCanvas = false;
-            bool snapOutUnoccluded = false;
+            bool manipulatingCanvasOccluded = false;
             for (int i = _couldBeVisible.Count - 1; i >= 0; i--)
             {
                 ManagedCanvas canvas = _couldBeVisible[i];
@@ -390,7 +390,7 @@ namespace RENNOTIA.Breathe.UI
 
                 if (manipulatingCanvas == canvas)
                 {
-                    snapOutUnoccluded = occludedByTopCanvas;
+                    manipulatingCanvasOccluded = occludedByTopCanvas;
                     continue;
                 }
 
@@ -419,7 +419,7 @@ namespace RENNOTIA.Breathe.UI
                 }
             }
 
-            return snapOutUnoccluded;
+            return manipulatingCanvasOccluded;
         }
 
         public bool IsShown(ManagedCanvas mCanvas)

@@ -27,14 +27,14 @@ namespace RENNOTIA.Vignettitor.Logic
 			var node = Node as BranchIntNode;
 			base.Draw( rect );
 
-			var checks = node.Checks.SafeLength();
-			if ( checks <= 0 )
+			var checkCount = node.Checks.SafeLength();
+			if ( checkCount <= 0 )
 			{
 				DrawRows( "No Comparisons" );
 			}
 			else
 			{
-				for ( int i = 0; i < checks; i++ )
+				for ( int i = 0; i < checkCount; i++ )
 				{
 					DrawRows( string.Format( "{0} : {1}", i, node.Checks[i] ).Split( '.', '\n' ) );
 				}

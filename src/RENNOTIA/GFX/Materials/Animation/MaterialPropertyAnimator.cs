@@ -21,7 +21,7 @@ namespace RENNOTIA.GFX.Materials.Animation
 
 		protected T2 modifier;
 
-		protected abstract IEnumerator AnimateRoutine(T1 to, T1 from, float duration, AnimationCurve curve);
+		protected abstract IEnumerator AnimateRoutine(T1 from, T1 to, float duration, AnimationCurve curve);
 
 		#region Unity Methods
 		private void Awake()

@@ -288,10 +288,10 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
 			errorMarker.SetActive(false);
 			SetMarkerState(errorMarker,true);
 
-			Bounds meshSizes = tablePlayspaceMesh.mesh.bounds;
-			playspaceMeshSize = meshSizes.size;
+			Bounds meshBounds = tablePlayspaceMesh.mesh.bounds;
+			playspaceMeshSize = meshBounds.size;
 			// This reads the marker's position straight after Instantiate, before any placement.
-			playspaceMeshCenter = meshSizes.center - previewMarkers[0].transform.position;
+			playspaceMeshCenter = meshBounds.center - previewMarkers[0].transform.position;
 
 			colliderScale = 70;
 			// The value of 70 is immediately overwritten. Scale is later divided by this collider
@@ -695,10 +695,10 @@ namespace RENNOTIA.BriviRex.Assets.Code.Prototype
 
 		Vector3 OffsetMaths(ref Vector3 signedSize, Vector3 right, Vector3 forward)
 		{
-			var vector3 = previewMarkers[1].transform.position - previewMarkers[0].transform.position;
-			signedSize.x = Vector3.Dot(vector3, right);
-			signedSize.z = Vector3.Dot(vector3, forward);
-			return vector3;
+			var diagonal = previewMarkers[1].transform.position - previewMarkers[0].transform.position;
+			signedSize.x = Vector3.Dot(diagonal, right);
+			signedSize.z = Vector3.Dot(diagonal, forward);
+			return diagonal;
 		}
 
 		void FindOrientationForCorner(int index, ref int lowIndex)
