@@ -15,7 +15,7 @@ public class CatDeployer : MonoBehaviour
             Debug.Log("Cat");
 
             // Each C press adds another cat at (118, 0, 10), turned -45 degrees about world up.
-            GameObject obj = Instantiate(catPrefab, new Vector3(118, 0, 10), Quaternion.AngleAxis(-45, Vector3.up));
+            Instantiate(catPrefab, new Vector3(118, 0, 10), Quaternion.AngleAxis(-45, Vector3.up));
 
 
         }

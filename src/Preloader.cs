@@ -121,7 +121,7 @@ public class Preloader : MonoBehaviour
         // Fire Off the loading process earlier
         async = SceneManager.LoadSceneAsync(1);
         // The highest int value, so this load comes first among async operations.
-        async.priority = 2147483647;
+        async.priority = int.MaxValue;
         async.allowSceneActivation = true;
 
         while (!async.isDone)

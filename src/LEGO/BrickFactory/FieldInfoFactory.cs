@@ -27,8 +27,6 @@ namespace LEGO.BrickFactory
             "17"
         };
         
-        private static Dictionary<string, int> si;
-        
         /// <summary>
         /// A method to retrieve the fields for a brick, given a part number.
         /// </summary>
@@ -149,7 +147,7 @@ namespace LEGO.BrickFactory
                         Vector3 columnWidth = new Vector3(0.8f, 0f, -0.8f);
                         // This half-column offset moves each position from the grid corner to the
                         // centre of its cell, 0.4 units in from each edge.
-                        Vector3 flipFirstField = new Vector3(0.4f, 0f, -0.4f);
+                        Vector3 cellCenterOffset = new Vector3(0.4f, 0f, -0.4f);
                         Vector3 fieldNormal = rotationQuaternion * Vector3.up;
                         Vector3 tangentAxis = Vector3.Cross(fieldNormal, rotationQuaternion * Vector3.forward);
             
@@ -174,7 +172,7 @@ namespace LEGO.BrickFactory
                                 }
                                 
                                 Vector3 offset = rotationQuaternion * (
-                                    new Vector3(columnWidth.x * x, 0f, columnWidth.z * y) + flipFirstField
+                                    new Vector3(columnWidth.x * x, 0f, columnWidth.z * y) + cellCenterOffset
                                 );
                 
                                 // The stored list is a copy, so changes a caller makes to the

@@ -48,8 +48,6 @@ namespace RENNOTIA.Json
 				.Where(m => !ReflectionUtils.IsIndexedProperty(m))
 				.ToList();
 
-			var allPublicMembers = flattenedMembers;
-
 			var members = new List<MemberInfo>();
 
 			if (memberSerialization != MemberSerialization.Fields)
@@ -60,7 +58,7 @@ namespace RENNOTIA.Json
 					.Where(m => !ReflectionUtils.IsIndexedProperty(m))
 					.ToList();
 
-				foreach (var member in allPublicMembers)
+				foreach (var member in flattenedMembers)
 				{
 					// exclude members that are compiler generated if set
 					if (SerializeCompilerGeneratedMembers || !member.IsDefined(typeof(CompilerGeneratedAttribute), true))
@@ -94,7 +92,7 @@ namespace RENNOTIA.Json
 			}
 			else
 			{
-				foreach (var member in allPublicMembers)
+				foreach (var member in flattenedMembers)
 				{
 					var field = member as FieldInfo;
 					if (field != null && !field.IsStatic)

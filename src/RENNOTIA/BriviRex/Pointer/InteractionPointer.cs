@@ -174,8 +174,7 @@ namespace RENNOTIA.BriviRex.Pointer
 
                 // While TangoInputListener holds an interactable, that same object is neither
                 // re-hovered nor moved by this pointer; any other object still is.
-                var x = TangoInputListener.Instance.CurrentInteractable;
-                if(x == null)
+                if(TangoInputListener.Instance.CurrentInteractable == null)
                 {
                     SetHoveredObject(pi);
                     pi.SetHitPoint(lastHit.point, lastHit.normal);

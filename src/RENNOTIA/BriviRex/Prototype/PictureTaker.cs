@@ -77,8 +77,7 @@ namespace RENNOTIA.BriviRex.Prototype
 
 		public Texture2D GetPictureFrameTexture ()
 		{
-			Texture2D returnTexture = (Texture2D)_pictureFrameMaterial.GetTexture ("_MainTex");
-			return returnTexture;
+			return (Texture2D)_pictureFrameMaterial.GetTexture ("_MainTex");
 		}
 
 		public Texture2D GetSculptureTexture (BriviRex.Prototype.UI.SculptureType type)

@@ -41,10 +41,10 @@ namespace RENNOTIA.GFX.Materials
 			{
 				for (int i = 0; i < managedRenderers.Length; i++)
 				{
-					Renderer[] array = managedRenderers[i].GetComponentsInChildren<Renderer>(true);
-					for (int x = 0; x < array.Length; x++)
+					Renderer[] childRenderers = managedRenderers[i].GetComponentsInChildren<Renderer>(true);
+					for (int x = 0; x < childRenderers.Length; x++)
 					{
-						BindMaterialStateToRenderer(array[x]);
+						BindMaterialStateToRenderer(childRenderers[x]);
 					}
 				}
 			}
@@ -144,11 +144,9 @@ namespace RENNOTIA.GFX.Materials
 		/// </summary>
 		public void UpdatePropertyOfAll<T>(string propertyName, T value)
 		{
-			MaterialPropertyData<T> data;
 			for (int i = 0; i < _materialStates.Count; i++)
 			{
-				data = _materialStates[i].GetPropertyByName<MaterialPropertyData<T>>(propertyName);
-				data.SetValue(value);
+				_materialStates[i].GetPropertyByName<MaterialPropertyData<T>>(propertyName).SetValue(value);
 				_materialStates[i].ApplyProperty(propertyName);
 			}
 		}

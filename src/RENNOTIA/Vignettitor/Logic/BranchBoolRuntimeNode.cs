@@ -34,9 +34,7 @@ namespace RENNOTIA.Vignettitor.Logic
 				return OverrideOutput;
 			}
 
-			bool eval = EvalConditional();
-
-			return eval == true ? BranchBoolNode.TrueChild : BranchBoolNode.FalseChild;
+			return EvalConditional() ? BranchBoolNode.TrueChild : BranchBoolNode.FalseChild;
 		}
 	}
 }
