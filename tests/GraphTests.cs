@@ -157,6 +157,7 @@ public class GraphTests : EngineTest
         var error = Assert.Single(any.Validate().Errors);
         Assert.Equal($"(ID:{any.NodeID}) All children must share a path with node {_n["c"].NodeID}", error.Text);
         Assert.Same(_n["d"], error.Context);
+        Assert.Empty(Add<AllCondition>("unconnected", _n["c"], null).Validate().Errors);
 
         var first = Add<FirstAvailableCondition>("fa2", _n["c"]).Validate();
         Assert.True(first.IsValid);

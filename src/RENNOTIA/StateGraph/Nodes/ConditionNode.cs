@@ -88,7 +88,7 @@ namespace RENNOTIA.StateGraph.Nodes
 
 		/// <summary>
 		/// The first output of the first condition child sets the target. Any child whose first
-		/// output leads elsewhere is an error. Children with no output are not compared.
+		/// output leads elsewhere is an error. Empty slots and children with no output are not compared.
 		/// </summary>
 		ContentValidation ValidateChildPaths( ContentValidation validate )
 		{
@@ -103,7 +103,7 @@ namespace RENNOTIA.StateGraph.Nodes
 
 			foreach ( var child in Children )
 			{
-				if ( child.Children.HasAny() && child.Children[0] != null && child.Children[0].NodeID != targetNodeID )
+				if ( child != null && child.Children.HasAny() && child.Children[0] != null && child.Children[0].NodeID != targetNodeID )
 				{
 					validate.Error( child, "(ID:{0}) All children must share a path with node {1}", NodeID, children[0].NodeID );
 				}
